@@ -1,0 +1,962 @@
+using System;
+using System.Text;
+
+namespace com.ralvatec
+{
+	public class QaBuyDiffluence
+	{
+		public QaBuyDiffluence()
+		{
+		}
+
+		public static string CreateForm (String merchantId, 
+			String keyValue,
+			String orderId,
+			String amount,
+			String cur, 
+			String pid, 
+			String callbackUrl, 
+			String mp, 
+			String frpId,
+			String telNum,
+			String details, 
+			String orderType,
+			String autoSplit,
+			String formName)
+		{
+			string cmd = "Buy" ;
+			Digest dg = new Digest () ;
+			
+			String areaHmacString = "";
+			areaHmacString += cmd;
+			areaHmacString += merchantId;
+			areaHmacString += orderId;
+			areaHmacString += amount;
+			areaHmacString += cur;
+			areaHmacString += pid;
+			areaHmacString += callbackUrl;
+			areaHmacString += mp;
+			areaHmacString += frpId;
+			areaHmacString += telNum;
+			areaHmacString += details;
+			areaHmacString += orderType;
+			areaHmacString += autoSplit;
+			String hmacSafe = dg.HmacSign (areaHmacString, keyValue);
+			
+			String str = "";
+			str = str + "<form name='" + formName + "' action='" + nodeAuthorizationURL + "' method='post'>";
+			str = str + "<input type='hidden' name='p0_Cmd' value='" + cmd + "'>";
+			str = str + "<input type='hidden' name='p1_MerId' value='" + merchantId + "'>";
+			str = str + "<input type='hidden' name='p2_Order' value='" + orderId + "'>";
+			str = str + "<input type='hidden' name='p3_Amt' value='" + amount + "'>";
+			str = str + "<input type='hidden' name='p4_Cur' value='" + cur + "'>";
+			str = str + "<input type='hidden' name='p5_Pid' value='" + pid + "'>";
+			str = str + "<input type='hidden' name='p6_Url' value='" + callbackUrl + "'>";
+			str = str + "<input type='hidden' name='p7_MP' value='" + mp + "'>";
+			str = str + "<input type='hidden' name='p8_FrpId' value='" + frpId + "'>";
+			str = str + "<input type='hidden' name='p9_TelNum' value='" + telNum + "'>";
+			str = str + "<input type='hidden' name='pa_Details' value='" + details + "'>";
+			str = str + "<input type='hidden' name='pb_OrderType' value='" + orderType + "'>";
+			str = str + "<input type='hidden' name='pc_AutoSplit' value='" + autoSplit + "'>";
+			str = str + "<input type='hidden' name='hmac' value='" + hmacSafe + "'>";
+			str += "</form>";
+			return str;
+		}	
+
+		public static string CreateForm (String merchantId, 
+			String keyValue,
+			String orderId,
+			String amount,
+			String cur, 
+			String pid, 
+			String callbackUrl, 
+			String mp, 
+			String frpId,
+			String telNum,
+			String details, 
+			String orderType,
+			String autoSplit,
+			String srcFee,
+			String tgtFee,
+			String formName)
+		{
+			string cmd = "Buy" ;
+			Digest dg = new Digest () ;
+			
+			String areaHmacString = "";
+			areaHmacString += cmd;
+			areaHmacString += merchantId;
+			areaHmacString += orderId;
+			areaHmacString += amount;
+			areaHmacString += cur;
+			areaHmacString += pid;
+			areaHmacString += callbackUrl;
+			areaHmacString += mp;
+			areaHmacString += frpId;
+			areaHmacString += telNum;
+			areaHmacString += details;
+			areaHmacString += orderType;
+			areaHmacString += autoSplit;
+			areaHmacString += srcFee;
+			areaHmacString += tgtFee;
+			String hmacSafe = dg.HmacSign (areaHmacString, keyValue);
+			
+			String str = "";
+			str = str + "<form name='" + formName + "' action='" + nodeAuthorizationURL + "' method='post'>";
+			str = str + "<input type='hidden' name='p0_Cmd' value='" + cmd + "'>";
+			str = str + "<input type='hidden' name='p1_MerId' value='" + merchantId + "'>";
+			str = str + "<input type='hidden' name='p2_Order' value='" + orderId + "'>";
+			str = str + "<input type='hidden' name='p3_Amt' value='" + amount + "'>";
+			str = str + "<input type='hidden' name='p4_Cur' value='" + cur + "'>";
+			str = str + "<input type='hidden' name='p5_Pid' value='" + pid + "'>";
+			str = str + "<input type='hidden' name='p6_Url' value='" + callbackUrl + "'>";
+			str = str + "<input type='hidden' name='p7_MP' value='" + mp + "'>";
+			str = str + "<input type='hidden' name='p8_FrpId' value='" + frpId + "'>";
+			str = str + "<input type='hidden' name='p9_TelNum' value='" + telNum + "'>";
+			str = str + "<input type='hidden' name='pa_Details' value='" + details + "'>";
+			str = str + "<input type='hidden' name='pb_OrderType' value='" + orderType + "'>";
+			str = str + "<input type='hidden' name='pc_AutoSplit' value='" + autoSplit + "'>";
+			str = str + "<input type='hidden' name='ph_SrcFee' value='" + srcFee + "'>";
+			str = str + "<input type='hidden' name='ph_TgtFee' value='" + tgtFee + "'>";
+			str = str + "<input type='hidden' name='hmac' value='" + hmacSafe + "'>";
+			str += "</form>";
+			return str;
+		}	
+		
+		public static String CreateUrl (String merchantId, 
+			String keyValue,
+			String orderId,
+			String amount,
+			String cur, 
+			String pid, 
+			String callbackUrl, 
+			String mp, 
+			String frpId,
+			String telNum,
+			String details, 
+			String orderType,
+			String autoSplit)
+		{
+			string cmd = "Buy" ;
+			Digest dg = new Digest () ;
+
+			String areaHmacString = "";
+			areaHmacString += cmd;
+			areaHmacString += merchantId;
+			areaHmacString += orderId;
+			areaHmacString += amount;
+			areaHmacString += cur;
+			areaHmacString += pid;
+			areaHmacString += callbackUrl;
+			areaHmacString += mp;
+			areaHmacString += frpId;
+			areaHmacString += telNum;
+			areaHmacString += details;
+			areaHmacString += orderType;
+			areaHmacString += autoSplit;
+			String hmacSafe = dg.HmacSign (areaHmacString, keyValue);
+			
+			String str = nodeAuthorizationURL;
+			str = str + "?p0_Cmd=" + cmd;
+			str = str + "&p1_MerId=" + merchantId;
+			str = str + "&p2_Order=" + orderId;
+			str = str + "&p3_Amt=" + amount;
+			str = str + "&p4_Cur=" + cur;
+			str = str + "&p5_Pid=" + pid;
+			str = str + "&p6_Url=" + System.Web.HttpUtility.UrlEncode (callbackUrl, System.Text.Encoding.GetEncoding("gb2312"));
+			str = str + "&p7_MP=" + mp;
+			str = str + "&p8_FrpId=" + frpId;
+			str = str + "&p9_TelNum=" + telNum;
+			str = str + "&pa_Details=" + details;
+			str = str + "&pb_OrderType=" + orderType;
+			str = str + "&pc_AutoSplit=" + autoSplit;
+			str = str + "&hmac=" + hmacSafe;
+			return str;
+
+		}
+		
+		public static String CreateUrl (String merchantId, 
+			String keyValue,
+			String orderId,
+			String amount,
+			String cur, 
+			String pid, 
+			String callbackUrl, 
+			String mp, 
+			String frpId,
+			String telNum,
+			String details, 
+			String orderType,
+			String autoSplit,
+			String srcFee,
+			String tgtFee)
+		{
+			string cmd = "Buy" ;
+			Digest dg = new Digest () ;
+
+			String areaHmacString = "";
+			areaHmacString += cmd;
+			areaHmacString += merchantId;
+			areaHmacString += orderId;
+			areaHmacString += amount;
+			areaHmacString += cur;
+			areaHmacString += pid;
+			areaHmacString += callbackUrl;
+			areaHmacString += mp;
+			areaHmacString += frpId;
+			areaHmacString += telNum;
+			areaHmacString += details;
+			areaHmacString += orderType;
+			areaHmacString += autoSplit;
+			areaHmacString += srcFee;
+			areaHmacString += tgtFee;
+			String hmacSafe = dg.HmacSign (areaHmacString, keyValue);
+			
+			String str = nodeAuthorizationURL;
+			str = str + "?p0_Cmd=" + cmd;
+			str = str + "&p1_MerId=" + merchantId;
+			str = str + "&p2_Order=" + orderId;
+			str = str + "&p3_Amt=" + amount;
+			str = str + "&p4_Cur=" + cur;
+			str = str + "&p5_Pid=" + pid;
+			str = str + "&p6_Url=" + System.Web.HttpUtility.UrlEncode (callbackUrl, System.Text.Encoding.GetEncoding("gb2312"));
+			str = str + "&p7_MP=" + mp;
+			str = str + "&p8_FrpId=" + frpId;
+			str = str + "&p9_TelNum=" + telNum;
+			str = str + "&pa_Details=" + details;
+			str = str + "&pb_OrderType=" + orderType;
+			str = str + "&pc_AutoSplit=" + autoSplit;
+			str = str + "&ph_SrcFee=" + srcFee;
+			str = str + "&ph_TgtFee=" + tgtFee;
+			str = str + "&hmac=" + hmacSafe;
+			return str;
+
+		}
+
+		public static bool VerifyCallback(	String merchantId, 
+			String keyValue, 
+			String cmd, 
+			String code, 
+			String trxId, 
+			String amount, 
+			String cur, 
+			String pId, 
+			String orderId, 
+			String mp, 
+			String bType, 
+			String details, 
+		    String splitStatus,
+			String hmac)
+		{
+			Digest dg = new Digest () ;
+			
+			String areaHmacString = "";
+			areaHmacString += merchantId;
+			areaHmacString += cmd;
+			areaHmacString += code;
+			areaHmacString += trxId;
+			areaHmacString += amount;
+			areaHmacString += cur;
+			areaHmacString += pId;
+			areaHmacString += orderId;
+			areaHmacString += mp;
+			areaHmacString += bType;
+			areaHmacString += details;
+			areaHmacString += splitStatus;
+			String hmacSafe = dg.HmacSign (areaHmacString, keyValue);
+			
+			if (hmac == hmacSafe )
+				return true;
+			else
+				return false;
+		}
+
+		public static String IndirectRegisterUrl(	String merchantId, 
+			String keyValue,
+			String remoteLoginName,
+			String backUrl,
+			String isRegistered,
+			String isYBT)
+		{
+			string cmd = "IndirectRegister" ;
+			Digest dg = new Digest () ;
+
+			String areaHmacString = "";
+			areaHmacString += cmd;
+			areaHmacString += merchantId;
+			areaHmacString += remoteLoginName;
+			areaHmacString += backUrl;
+			areaHmacString += isRegistered;
+			areaHmacString += isYBT;
+			String hmacSafe = dg.HmacSign (areaHmacString, keyValue);
+		
+			String str = "https://www.ralvatec.com/selfservice/indirectRegister.action";
+			str = str + "?p0_Cmd=" + cmd;
+			str = str + "&p1_MerId=" + merchantId;
+			str = str + "&p2_RemoteLoginName=" + remoteLoginName;
+			str = str + "&p8_Url=" + System.Web.HttpUtility.UrlEncode (backUrl, System.Text.Encoding.GetEncoding("gb2312"));
+			str = str + "&pa0_Mode=" + isRegistered;
+			str = str + "&pa1_Mode=" + isYBT;
+			str = str + "&hmac=" + hmacSafe;
+			return str;
+		}
+		public static String IndirectRegisterUrl(	String merchantId, 
+			String keyValue,
+			String remoteLoginName,
+			String backUrl,
+			String isRegistered,
+			String isYBT,
+			String minAmount)
+		{
+			string cmd = "IndirectRegister" ;
+			Digest dg = new Digest () ;
+
+			String areaHmacString = "";
+			areaHmacString += cmd;
+			areaHmacString += merchantId;
+			areaHmacString += remoteLoginName;
+			areaHmacString += backUrl;
+			areaHmacString += isRegistered;
+			areaHmacString += isYBT;
+			areaHmacString += minAmount;
+			String hmacSafe = dg.HmacSign (areaHmacString, keyValue);
+		
+			String str = "https://www.ralvatec.com/selfservice/indirectRegister.action";
+			str = str + "?p0_Cmd=" + cmd;
+			str = str + "&p1_MerId=" + merchantId;
+			str = str + "&p2_RemoteLoginName=" + remoteLoginName;
+			str = str + "&p8_Url=" + System.Web.HttpUtility.UrlEncode (backUrl, System.Text.Encoding.GetEncoding("gb2312"));
+			str = str + "&pa0_Mode=" + isRegistered;
+			str = str + "&pa1_Mode=" + isYBT;
+			str = str + "&pc_MinAmount=" + minAmount;
+			str = str + "&hmac=" + hmacSafe;
+			return str;
+		}
+		public static String IndirectRegisterForm(	String merchantId, 
+			String keyValue,
+			String remoteLoginName,
+			String backUrl,
+			String isRegistered,
+			String isYBT,
+			String formName)
+		{
+			string cmd = "IndirectRegister" ;
+			Digest dg = new Digest () ;
+
+			String areaHmacString = "";
+			areaHmacString += cmd;
+			areaHmacString += merchantId;
+			areaHmacString += remoteLoginName;
+			areaHmacString += backUrl;
+			areaHmacString += isRegistered;
+			areaHmacString += isYBT;
+			String hmacSafe = dg.HmacSign (areaHmacString, keyValue);
+
+			String str = "";
+			str = str + "<form name='" + formName + "' action='http://qa.ralvatec.com/selfservice/indirectRegister.action' method='post'>";
+			str = str + "<input type='hidden' name='p0_Cmd' value='" + cmd + "'>";
+			str = str + "<input type='hidden' name='p1_MerId' value='" + merchantId + "'>";
+			str = str + "<input type='hidden' name='p2_RemoteLoginName' value='" + remoteLoginName + "'>";
+			str = str + "<input type='hidden' name='p8_Url' value='" + backUrl + "'>";
+			str = str + "<input type='hidden' name='pa0_Mode' value='" + isRegistered + "'>";
+			str = str + "<input type='hidden' name='pa1_Mode' value='" + isYBT + "'>";
+			str = str + "<input type='hidden' name='hmac' value='" + hmacSafe + "'>";
+			str += "</form>";
+
+			return str;
+		}
+		public static String IndirectRegisterForm(	String merchantId, 
+			String keyValue,
+			String remoteLoginName,
+			String backUrl,
+			String isRegistered,
+			String isYBT,
+			String minAmount,
+			String formName)
+		{
+			string cmd = "IndirectRegister" ;
+			Digest dg = new Digest () ;
+
+			String areaHmacString = "";
+			areaHmacString += cmd;
+			areaHmacString += merchantId;
+			areaHmacString += remoteLoginName;
+			areaHmacString += backUrl;
+			areaHmacString += isRegistered;
+			areaHmacString += isYBT;
+			areaHmacString += minAmount;
+			String hmacSafe = dg.HmacSign (areaHmacString, keyValue);
+
+			String str = "";
+			str = str + "<form name='" + formName + "' action='http://qa.ralvatec.com/selfservice/indirectRegister.action' method='post'>";
+			str = str + "<input type='hidden' name='p0_Cmd' value='" + cmd + "'>";
+			str = str + "<input type='hidden' name='p1_MerId' value='" + merchantId + "'>";
+			str = str + "<input type='hidden' name='p2_RemoteLoginName' value='" + remoteLoginName + "'>";
+			str = str + "<input type='hidden' name='p8_Url' value='" + backUrl + "'>";
+			str = str + "<input type='hidden' name='pa0_Mode' value='" + isRegistered + "'>";
+			str = str + "<input type='hidden' name='pa1_Mode' value='" + isYBT + "'>";
+			str = str + "<input type='hidden' name='pc_MinAmount' value='" + minAmount + "'>";
+			str = str + "<input type='hidden' name='hmac' value='" + hmacSafe + "'>";
+			str += "</form>";
+
+			return str;
+		}
+		public static bool VerifyCallbackIndirectRegister(	String merchantId, 
+			String keyValue, 
+			String cmd, 
+			String code, 
+			String agentUserName, 
+			String agentCustomerNumber, 
+			String hmac)
+		{
+			Digest dg = new Digest () ;
+			
+			String areaHmacString = "";
+			areaHmacString += merchantId;
+			areaHmacString += cmd;
+			areaHmacString += code;
+			areaHmacString += agentUserName;
+			areaHmacString += agentCustomerNumber;
+			String hmacSafe = dg.HmacSign (areaHmacString, keyValue);
+			
+			if (hmac == hmacSafe )
+				return true;
+			else
+				return false;
+		}
+
+		public static String IndirectLoadUrl(	String merchantId, 
+			String keyValue,
+			String orderId,
+			String amount,
+			String frpId,
+			String targetId)
+		{
+			string cmd = "IndirectLoad" ;
+			Digest dg = new Digest () ;
+
+			String areaHmacString = "";
+			areaHmacString += cmd;
+			areaHmacString += merchantId;
+			areaHmacString += orderId;
+			areaHmacString += amount;
+			areaHmacString += frpId;
+			areaHmacString += targetId;
+			String hmacSafe = dg.HmacSign (areaHmacString, keyValue);
+		
+			String str = "https://www.ralvatec.com/app-merchant-proxy/controller.action";
+			str = str + "?p0_Cmd=" + cmd;
+			str = str + "&p1_MerId=" + merchantId;
+			str = str + "&p2_Order=" + orderId;
+			str = str + "&p3_Amt=" + amount;
+			str = str + "&pd_FrpId=" + frpId;
+			str = str + "&pe_TargetId=" + targetId;
+			str = str + "&hmac=" + hmacSafe;
+			return str;
+		}
+		public static String IndirectLoadFrom(	String merchantId, 
+			String keyValue,
+			String orderId,
+			String amount,
+			String frpId,
+			String targetId,
+			String formName)
+		{
+			string cmd = "IndirectLoad" ;
+			Digest dg = new Digest () ;
+
+			String areaHmacString = "";
+			areaHmacString += cmd;
+			areaHmacString += merchantId;
+			areaHmacString += orderId;
+			areaHmacString += amount;
+			areaHmacString += frpId;
+			areaHmacString += targetId;
+			String hmacSafe = dg.HmacSign (areaHmacString, keyValue);
+		
+			String str = "";
+			str = str + "<form name='" + formName + "' action='https://www.ralvatec.com/app-merchant-proxy/controller.action' method='post'>";
+			str = str + "<input type='hidden' name='p0_Cmd' value='" + cmd + "'>";
+			str = str + "<input type='hidden' name='p1_MerId' value='" + merchantId + "'>";
+			str = str + "<input type='hidden' name='p2_Order' value='" + orderId + "'>";
+			str = str + "<input type='hidden' name='p3_Amt' value='" + amount + "'>";
+			str = str + "<input type='hidden' name='pd_FrpId' value='" + frpId + "'>";
+			str = str + "<input type='hidden' name='pe_TargetId' value='" + targetId + "'>";
+			str = str + "<input type='hidden' name='hmac' value='" + hmacSafe + "'>";
+			str += "</form>";
+			return str;
+		}
+		
+		public static BuyDiffluenceRegistMerchantResult CreateRegistMerchant(String merchantId, 
+            String keyValue,
+            String loginName, 
+            String password, 
+            String realName, 
+            String briefName, 
+            String email, 
+            String telphone, 
+            String mobilePhone)
+        {
+            String cmd = "RegistMerchant";
+            String hmacString = "";
+            String hmac = "";
+            String submitStrings = "";
+            
+            Digest dg = new Digest();
+            HttpUtils httpUtils = new HttpUtils();
+            
+            hmacString += cmd;
+            hmacString += merchantId;
+            hmacString += loginName;
+            hmacString += password;
+            hmacString += realName;
+            hmacString += briefName;
+            hmacString += email;
+            hmacString += telphone;
+            hmacString += mobilePhone;
+    
+            hmac = dg.HmacSign(hmacString, keyValue);
+            
+            submitStrings =	"p0_Cmd=" + cmd;
+            submitStrings += "&p1_MerId=" + merchantId; 
+            submitStrings += "&p2_LoginName=" + System.Web.HttpUtility.UrlEncode (loginName, System.Text.Encoding.GetEncoding("gb2312"));
+            submitStrings += "&p3_Password=" + password;
+            submitStrings += "&p4_RealName=" + System.Web.HttpUtility.UrlEncode (realName, System.Text.Encoding.GetEncoding("gb2312"));
+            submitStrings += "&p5_BriefName=" + System.Web.HttpUtility.UrlEncode (briefName, System.Text.Encoding.GetEncoding("gb2312"));
+            submitStrings += "&p6_Email=" + email; 
+            submitStrings += "&p7_Telphone=" + telphone; 
+            submitStrings += "&p8_MobilePhone=" + mobilePhone;
+            submitStrings += "&hmac=" + hmac;
+        
+            String res = httpUtils.SendRequest(nodeAuthorizationURL, submitStrings);
+            String r1_Code = FormatQueryString.GetQueryString("r1_Code", res);
+            String r2_MerId = FormatQueryString.GetQueryString("r2_MerId", res);
+            String errorMsg = FormatQueryString.GetQueryString("errorMsg", res);
+            String requestAllPara = submitStrings;
+            
+            BuyDiffluenceRegistMerchantResult result = new BuyDiffluenceRegistMerchantResult(r1_Code, 
+                            												r2_MerId, 
+                            												errorMsg,
+                            												requestAllPara);
+            return result;
+        }
+		
+		public static BuyDiffluenceRegistMerchantResult CreateRegistMerchant(String merchantId, 
+            String keyValue,
+            String loginName, 
+            String password, 
+            String realName, 
+            String briefName, 
+            String email, 
+            String telphone, 
+            String mobilePhone,
+            String question,
+            String answer)
+        {
+            String cmd = "RegistMerchant";
+            String hmacString = "";
+            String hmac = "";
+            String submitStrings = "";
+            
+            Digest dg = new Digest();
+            HttpUtils httpUtils = new HttpUtils();
+            
+            hmacString += cmd;
+            hmacString += merchantId;
+            hmacString += loginName;
+            hmacString += password;
+            hmacString += realName;
+            hmacString += briefName;
+            hmacString += email;
+            hmacString += telphone;
+            hmacString += mobilePhone;
+    		hmacString += question;
+			hmacString += answer;
+			
+            hmac = dg.HmacSign(hmacString, keyValue);
+            
+            submitStrings =	"p0_Cmd=" + cmd;
+            submitStrings += "&p1_MerId=" + merchantId; 
+            submitStrings += "&p2_LoginName=" + System.Web.HttpUtility.UrlEncode (loginName, System.Text.Encoding.GetEncoding("gb2312"));
+            submitStrings += "&p3_Password=" + password;
+            submitStrings += "&p4_RealName=" + System.Web.HttpUtility.UrlEncode (realName, System.Text.Encoding.GetEncoding("gb2312"));
+            submitStrings += "&p5_BriefName=" + System.Web.HttpUtility.UrlEncode (briefName, System.Text.Encoding.GetEncoding("gb2312"));
+            submitStrings += "&p6_Email=" + email; 
+            submitStrings += "&p7_Telphone=" + telphone;
+            submitStrings += "&p8_MobilePhone=" + mobilePhone;
+			submitStrings += "&p9_Question=" + System.Web.HttpUtility.UrlEncode (question, System.Text.Encoding.GetEncoding("gb2312"));
+			submitStrings += "&pa_Answer=" + System.Web.HttpUtility.UrlEncode (answer, System.Text.Encoding.GetEncoding("gb2312"));
+            submitStrings += "&hmac=" + hmac;
+        
+            String res = httpUtils.SendRequest(nodeAuthorizationURL, submitStrings);
+            String r1_Code = FormatQueryString.GetQueryString("r1_Code", res);
+            String r2_MerId = FormatQueryString.GetQueryString("r2_MerId", res);
+            String errorMsg = FormatQueryString.GetQueryString("errorMsg", res);
+            String requestAllPara = submitStrings;
+            
+            BuyDiffluenceRegistMerchantResult result = new BuyDiffluenceRegistMerchantResult(r1_Code, 
+                            												r2_MerId, 
+                            												errorMsg,
+                            												requestAllPara);
+            return result;
+        }
+        
+		public static BuyDiffluenceRegistMerchantResult CreateRegistMerchant(String merchantId, 
+            String keyValue,
+            String loginName, 
+            String password, 
+            String realName, 
+            String briefName, 
+            String email, 
+            String telphone, 
+            String mobilePhone,
+            String question,
+            String answer,
+            String secret,
+            String minAmount)
+        {
+            String cmd = "RegistMerchant";
+            String hmacString = "";
+            String hmac = "";
+            String submitStrings = "";
+            
+            Digest dg = new Digest();
+            HttpUtils httpUtils = new HttpUtils();
+            
+            hmacString += cmd;
+            hmacString += merchantId;
+            hmacString += loginName;
+            hmacString += password;
+            hmacString += realName;
+            hmacString += briefName;
+            hmacString += email;
+            hmacString += telphone;
+            hmacString += mobilePhone;
+    		hmacString += question;
+			hmacString += answer;
+    		hmacString += secret;
+			hmacString += minAmount;
+			
+            hmac = dg.HmacSign(hmacString, keyValue);
+            
+            submitStrings =	"p0_Cmd=" + cmd;
+            submitStrings += "&p1_MerId=" + merchantId; 
+            submitStrings += "&p2_LoginName=" + System.Web.HttpUtility.UrlEncode (loginName, System.Text.Encoding.GetEncoding("gb2312"));
+            submitStrings += "&p3_Password=" + password;
+            submitStrings += "&p4_RealName=" + System.Web.HttpUtility.UrlEncode (realName, System.Text.Encoding.GetEncoding("gb2312"));
+            submitStrings += "&p5_BriefName=" + System.Web.HttpUtility.UrlEncode (briefName, System.Text.Encoding.GetEncoding("gb2312"));
+            submitStrings += "&p6_Email=" + email; 
+            submitStrings += "&p7_Telphone=" + telphone;
+            submitStrings += "&p8_MobilePhone=" + mobilePhone;
+			submitStrings += "&p9_Question=" + System.Web.HttpUtility.UrlEncode (question, System.Text.Encoding.GetEncoding("gb2312"));
+			submitStrings += "&pa_Answer=" + System.Web.HttpUtility.UrlEncode (answer, System.Text.Encoding.GetEncoding("gb2312"));
+			submitStrings += "&pb_Secret=" + secret;
+			submitStrings += "&pc_MinAmount=" + minAmount;
+            submitStrings += "&hmac=" + hmac;
+        
+            String res = httpUtils.SendRequest(nodeAuthorizationURL, submitStrings);
+            String r1_Code = FormatQueryString.GetQueryString("r1_Code", res);
+            String r2_MerId = FormatQueryString.GetQueryString("r2_MerId", res);
+            String errorMsg = FormatQueryString.GetQueryString("errorMsg", res);
+            String requestAllPara = submitStrings;
+            
+            BuyDiffluenceRegistMerchantResult result = new BuyDiffluenceRegistMerchantResult(r1_Code, 
+                            												r2_MerId, 
+                            												errorMsg,
+                            												requestAllPara);
+            return result;
+        }
+        
+        public static BuyDiffluenceSetMinAmountResult SetDeposit(String merchantId, 
+			String keyValue,
+			String loginName,
+			String minAmount)
+		{
+			String cmd = "SetMinAmount";
+			String hmacString = "";
+			String hmac = "";
+			String submitStrings = "";
+            
+			Digest dg = new Digest();
+			HttpUtils httpUtils = new HttpUtils();
+            
+			hmacString += cmd;
+			hmacString += merchantId;
+			hmacString += loginName;
+            hmacString += minAmount;
+
+			hmac = dg.HmacSign(hmacString, keyValue);
+            
+			submitStrings =	"p0_Cmd=" + cmd;
+			submitStrings += "&p1_MerId=" + merchantId; 
+			submitStrings += "&p2_LoginName=" + loginName;
+            submitStrings += "&pc_MinAmount=" + minAmount; 
+			submitStrings += "&hmac=" + hmac;
+        
+			String res = httpUtils.SendRequest(nodeAuthorizationURL, submitStrings);
+			String r0_Cmd = FormatQueryString.GetQueryString("r0_Cmd", res);
+			String r1_Code = FormatQueryString.GetQueryString("r1_Code", res); 
+			String errorMsg = FormatQueryString.GetQueryString("errorMsg", res);
+			String requestAllPara = submitStrings;
+			
+			BuyDiffluenceSetMinAmountResult result = new BuyDiffluenceSetMinAmountResult(r0_Cmd, 
+																							r1_Code, 
+																							errorMsg,
+																							requestAllPara);
+			return result;
+		}
+
+
+		public static BuyDiffluenceQueryBalanceResult QueryBalance(String merchantId, 
+			String keyValue,
+			String targetId)
+		{
+			String cmd = "QueryBalance";
+			String hmacString = "";
+			String hmac = "";
+			String submitStrings = "";
+            
+			Digest dg = new Digest();
+			HttpUtils httpUtils = new HttpUtils();
+            
+			hmacString += cmd;
+			hmacString += merchantId;
+            hmacString += targetId;
+
+			hmac = dg.HmacSign(hmacString, keyValue);
+            
+			submitStrings =	"p0_Cmd=" + cmd;
+			submitStrings += "&p1_MerId=" + merchantId; 
+            submitStrings += "&p2_TargetId=" + System.Web.HttpUtility.UrlEncode (targetId, System.Text.Encoding.GetEncoding("gb2312"));
+			submitStrings += "&hmac=" + hmac;
+        
+			String res = httpUtils.SendRequest(nodeAuthorizationURL, submitStrings);
+			String r1_Code = FormatQueryString.GetQueryString("r1_Code", res);
+			String r2_Blance = FormatQueryString.GetQueryString("r2_Blance", res); 
+			String r3_Frozen = FormatQueryString.GetQueryString("r3_Frozen", res); 
+			String requestAllPara = submitStrings;
+			
+			BuyDiffluenceQueryBalanceResult result = new BuyDiffluenceQueryBalanceResult(r1_Code, 
+																							r2_Blance, 
+																							r3_Frozen,
+																							requestAllPara);
+			return result;
+		}
+
+
+		public static BuyDiffluencePaymentConfirmResult PaymentConfirm(String merchantId, 
+			String keyValue,
+			String trxId)
+		{
+			String cmd = "PaymentConfirm";
+			String hmacString = "";
+			String hmac = "";
+			String submitStrings = "";
+            
+			Digest dg = new Digest();
+			HttpUtils httpUtils = new HttpUtils();
+            
+			hmacString += cmd;
+			hmacString += merchantId;
+            hmacString += trxId;
+
+			hmac = dg.HmacSign(hmacString, keyValue);
+            
+			submitStrings =	"p0_Cmd=" + cmd;
+			submitStrings += "&p1_MerId=" + merchantId; 
+            submitStrings += "&p2_TrxId=" + trxId;
+			submitStrings += "&hmac=" + hmac;
+        
+			String res = httpUtils.SendRequest(nodeAuthorizationURL, submitStrings);
+			String r1_Code = FormatQueryString.GetQueryString("r1_Code", res);
+			String requestAllPara = submitStrings;
+			
+			BuyDiffluencePaymentConfirmResult result = new BuyDiffluencePaymentConfirmResult(r1_Code, 
+																							 requestAllPara);
+			return result;		
+		}
+
+		public static BuyDiffluenceRefundResult Refund(String merchantId, 
+			String keyValue,
+			String trxId,
+			String desc,
+			String details,
+			String amount)
+		{
+			String cmd = "Refund";
+			String hmacString = "";
+			String hmac = "";
+			String submitStrings = "";
+            
+			Digest dg = new Digest();
+			HttpUtils httpUtils = new HttpUtils();
+            
+			hmacString += cmd;
+			hmacString += merchantId;
+            hmacString += trxId;
+			hmacString += desc;
+            hmacString += details;
+			hmacString += amount;
+
+			hmac = dg.HmacSign(hmacString, keyValue);
+      
+			submitStrings += "p0_Cmd=" + cmd;
+			submitStrings += "&p1_MerId=" + merchantId; 
+            submitStrings += "&p2_TrxId=" + trxId;
+			submitStrings += "&p3_Desc=" + desc;
+            submitStrings += "&p4_Details=" + details;
+			submitStrings += "&p5_Amt=" + amount; 
+			submitStrings += "&hmac=" + hmac;
+			
+			String res = httpUtils.SendRequest(nodeAuthorizationURL, submitStrings);
+			String r1_Code = FormatQueryString.GetQueryString("r1_Code", res);
+			String errorMsg = FormatQueryString.GetQueryString("errorMsg", res);
+			String requestAllPara = submitStrings;
+			
+			BuyDiffluenceRefundResult result = new BuyDiffluenceRefundResult(r1_Code, 
+																			   errorMsg,
+																			   requestAllPara);
+			return result;		
+		}
+
+		public static BuyDiffluenceRefundResult RefundExt(String merchantId, 
+			String keyValue,
+			String trxId,
+			String desc,
+			String details,
+			String amount)
+		{
+			String cmd = "RefundExt";
+			String hmacString = "";
+			String hmac = "";
+			String submitStrings = "";
+            
+			Digest dg = new Digest();
+			HttpUtils httpUtils = new HttpUtils();
+            
+			hmacString += cmd;
+			hmacString += merchantId;
+            hmacString += trxId;
+			hmacString += desc;
+            hmacString += details;
+			hmacString += amount;
+
+			hmac = dg.HmacSign(hmacString, keyValue);
+      
+			submitStrings += "p0_Cmd=" + cmd;
+			submitStrings += "&p1_MerId=" + merchantId; 
+            submitStrings += "&p2_TrxId=" + trxId;
+			submitStrings += "&p3_Desc=" + desc;
+            submitStrings += "&p4_Details=" + details;
+			submitStrings += "&p5_Amt=" + amount; 
+			submitStrings += "&hmac=" + hmac;
+			
+			String res = httpUtils.SendRequest(nodeAuthorizationURL, submitStrings);
+			String r1_Code = FormatQueryString.GetQueryString("r1_Code", res);
+			String errorMsg = FormatQueryString.GetQueryString("errorMsg", res);
+			String requestAllPara = submitStrings;
+			
+			BuyDiffluenceRefundResult result = new BuyDiffluenceRefundResult(r1_Code, 
+																			   errorMsg,
+																			   requestAllPara);
+			return result;		
+		}
+
+
+		public static BuyDiffluenceQueryOrderResult QueryOrder(String merchantId, 
+			String keyValue,
+			String orderId,
+			String trxId)
+		{
+			String cmd = "QueryOrder";
+			String hmacString = "";
+			String hmac = "";
+			String submitStrings = "";
+
+			Digest dg = new Digest();
+			HttpUtils httpUtils = new HttpUtils();
+
+			hmacString += cmd;
+			hmacString += merchantId;
+			hmacString += orderId;
+			hmacString += trxId;
+    
+			hmac = dg.HmacSign(hmacString, keyValue);
+			
+			submitStrings += "p0_Cmd=" + cmd;
+			submitStrings += "&p1_MerId=" + merchantId;
+			submitStrings += "&p2_Order=" + orderId;
+			submitStrings += "&p2_TrxId=" + trxId;
+			submitStrings += "&hmac=" + hmac;
+        
+			String res = httpUtils.SendRequest(nodeAuthorizationURL, submitStrings);
+			String r1_Code = FormatQueryString.GetQueryString("r1_Code", res);
+			String r2_TrxId = FormatQueryString.GetQueryString("r2_TrxId", res);
+			String r3_Amt = FormatQueryString.GetQueryString("r3_Amt", res);
+			String r4_Cur = FormatQueryString.GetQueryString("r4_Cur", res);
+			String r5_Pid = FormatQueryString.GetQueryString("r5_Pid", res);
+			String r6_Order = FormatQueryString.GetQueryString("r6_Order", res);
+			String r7_Details = FormatQueryString.GetQueryString("r7_Details", res);
+			String r8_MP = FormatQueryString.GetQueryString("r8_MP", res);
+			String r9_refCount = FormatQueryString.GetQueryString("r9_refCount", res);
+			String ra_refAmount = FormatQueryString.GetQueryString("ra_refAmount", res);
+			String requestAllPara = submitStrings;
+
+			BuyDiffluenceQueryOrderResult result = new BuyDiffluenceQueryOrderResult(r1_Code, 
+				r2_TrxId, 
+				r3_Amt,
+				r4_Cur,
+				r5_Pid,
+				r6_Order,
+				r7_Details,
+				r8_MP,
+				r9_refCount,
+				ra_refAmount,
+				requestAllPara);
+			return result;
+		}
+		
+		private static String nodeAuthorizationURL = "http://qa.ralvatec.com/app-airsupport/AirSupportService.action" ; 
+	}
+
+    public class QueryOrdResult
+    {
+        public String ReturnCode;			//交易返回码
+        public String ReturnTrxId;			//交易流水号
+        public String ReturnAmt;			//订单支付金额
+        public String ReturnPid;			//商家扩展信息
+        public String ReturnOrder;			//商户订单号
+        public String ReturnStatus;			//订单支付状态
+        public String ReturnAllPara;		//返回字符串
+
+        public QueryOrdResult(String returnCode,
+                                String returnTrxId,
+                                String returnAmt,
+                                String returnPid,
+                                String returnOrder,
+                                String returnStatus,
+                                String returnAllPara)
+        {
+            ReturnCode = returnCode;			
+            ReturnTrxId = returnTrxId;		
+            ReturnAmt = returnAmt;		
+            ReturnPid = returnPid;		
+            ReturnOrder = returnOrder;	
+            ReturnStatus = returnStatus;			
+            ReturnAllPara = returnAllPara;
+        }
+    }
+
+    public class RefundResult
+    {
+        public String ReturnCode;			//交易返回码
+        public String ReturnAllPara;		//返回字符串
+
+        public RefundResult(String returnCode,
+                                String returnAllPara)
+        {
+            ReturnCode = returnCode;			
+            ReturnAllPara = returnAllPara;
+        }
+    }
+}

@@ -1,0 +1,17 @@
+namespace com.ralvatec
+{
+	/// <summary>
+	/// Summary description for BuyDiffluenceSvaTransferResult.
+	/// </summary>
+	public class BuyDiffluenceSvaTransferResult
+	{
+		public string ReturnCode;
+		public string ReturnAllPara;
+
+		public BuyDiffluenceSvaTransferResult(string returnCode,string returnAllPara)
+		{
+			ReturnCode=returnCode;
+			ReturnAllPara=returnAllPara;
+		}
+	}
+}

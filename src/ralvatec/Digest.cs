@@ -16,10 +16,7 @@ namespace com.ralvatec
 
 		public String HmacSign(String aValue, String aKey)
 		{
-			using (HMACMD5 hmac = new HMACMD5(Encoding.UTF8.GetBytes(aKey)))
-			{
-				return Convert.ToHexString(hmac.ComputeHash(Encoding.UTF8.GetBytes(aValue))).ToLowerInvariant();
-			}
+			return Convert.ToHexStringLower(HMACMD5.HashData(Encoding.UTF8.GetBytes(aKey), Encoding.UTF8.GetBytes(aValue)));
 		}
 	}
 }

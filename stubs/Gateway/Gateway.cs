@@ -99,11 +99,8 @@ namespace com.ralvatec.stubs
 					source += field.Value;
 				p[field.Key] = field.Value;
 			}
-			using (HMACMD5 digest = new HMACMD5(Encoding.UTF8.GetBytes(key)))
-			{
-				if (hmac != Convert.ToHexString(digest.ComputeHash(Encoding.UTF8.GetBytes(source))).ToLowerInvariant())
-					return Fail("hmac is wrong");
-			}
+			if (hmac != Convert.ToHexStringLower(HMACMD5.HashData(Encoding.UTF8.GetBytes(key), Encoding.UTF8.GetBytes(source))))
+				return Fail("hmac is wrong");
 
 			switch (V("p0_Cmd"))
 			{
@@ -122,8 +119,10 @@ namespace com.ralvatec.stubs
 				case "PaymentConfirm":
 				{
 					Order o = FindOrder();
-					if (o == null || o.Confirmed)
-						return Fail(o == null ? "unknown trx id" : "already confirmed");
+					if (o == null)
+						return Fail("unknown trx id");
+					if (o.Confirmed)
+						return Fail("already confirmed");
 					Account a = Own(o.MerId);
 					decimal left = Amount(o.Amt) - o.Refunded;
 					a.Frozen -= left;

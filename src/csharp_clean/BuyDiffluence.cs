@@ -42,22 +42,22 @@ namespace com.ralvatec
 
 
 			string formString="";
-			formString=formString+"<form name='"+formName+"' action='"+BuyDiffluence.nodeAuthorizationURL+"' method='post'>";
+			formString=formString+"<form name='"+HttpUtility.HtmlAttributeEncode(formName)+"' action='"+BuyDiffluence.nodeAuthorizationURL+"' method='post'>";
 
 			formString=formString+"<input type='hidden' name='p0_Cmd' value='"+cmd+"'>";
-			formString=formString+"<input type='hidden' name='p1_MerId' value='"+merchantId+"'>";
-			formString=formString+"<input type='hidden' name='p2_Order' value='"+orderId+"'>";
-			formString=formString+"<input type='hidden' name='p3_Amt' value='"+amount+"'>";
-			formString=formString+"<input type='hidden' name='p4_Cur' value='"+cur+"'>";
-			formString=formString+"<input type='hidden' name='p5_Pid' value='"+pid+"'>";
-			formString=formString+"<input type='hidden' name='p6_Url' value='"+callbackUrl+"'>";
+			formString=formString+"<input type='hidden' name='p1_MerId' value='"+HttpUtility.HtmlAttributeEncode(merchantId)+"'>";
+			formString=formString+"<input type='hidden' name='p2_Order' value='"+HttpUtility.HtmlAttributeEncode(orderId)+"'>";
+			formString=formString+"<input type='hidden' name='p3_Amt' value='"+HttpUtility.HtmlAttributeEncode(amount)+"'>";
+			formString=formString+"<input type='hidden' name='p4_Cur' value='"+HttpUtility.HtmlAttributeEncode(cur)+"'>";
+			formString=formString+"<input type='hidden' name='p5_Pid' value='"+HttpUtility.HtmlAttributeEncode(pid)+"'>";
+			formString=formString+"<input type='hidden' name='p6_Url' value='"+HttpUtility.HtmlAttributeEncode(callbackUrl)+"'>";
 			
-			formString=formString+"<input type='hidden' name='p7_MP' value='"+mp+"'>";
-			formString=formString+"<input type='hidden' name='p8_FrpId' value='"+frpId+"'>";
-			formString=formString+"<input type='hidden' name='p9_TelNum' value='"+telNum+"'>";
-			formString=formString+"<input type='hidden' name='pa_Details' value='"+details+"'>";
-			formString=formString+"<input type='hidden' name='pb_OrderType' value='"+orderType+"'>";
-			formString=formString+"<input type='hidden' name='pc_AutoSplit' value='"+autoSplit+"'>";
+			formString=formString+"<input type='hidden' name='p7_MP' value='"+HttpUtility.HtmlAttributeEncode(mp)+"'>";
+			formString=formString+"<input type='hidden' name='p8_FrpId' value='"+HttpUtility.HtmlAttributeEncode(frpId)+"'>";
+			formString=formString+"<input type='hidden' name='p9_TelNum' value='"+HttpUtility.HtmlAttributeEncode(telNum)+"'>";
+			formString=formString+"<input type='hidden' name='pa_Details' value='"+HttpUtility.HtmlAttributeEncode(details)+"'>";
+			formString=formString+"<input type='hidden' name='pb_OrderType' value='"+HttpUtility.HtmlAttributeEncode(orderType)+"'>";
+			formString=formString+"<input type='hidden' name='pc_AutoSplit' value='"+HttpUtility.HtmlAttributeEncode(autoSplit)+"'>";
 			
 			formString=formString+"<input type='hidden' name='pr_NeedResponse' value='"+needRsp+"'>";
 			formString=formString+"<input type='hidden' name='hmac' value='"+hmac+"'>";
@@ -96,25 +96,25 @@ namespace com.ralvatec
 
 
 			string formString="";
-			formString=formString+"<form name='"+formName+"' action='"+BuyDiffluence.nodeAuthorizationURL+"' method='post'>";
+			formString=formString+"<form name='"+HttpUtility.HtmlAttributeEncode(formName)+"' action='"+BuyDiffluence.nodeAuthorizationURL+"' method='post'>";
 
 			formString=formString+"<input type='hidden' name='p0_Cmd' value='"+cmd+"'>";
-			formString=formString+"<input type='hidden' name='p1_MerId' value='"+merchantId+"'>";
-			formString=formString+"<input type='hidden' name='p2_Order' value='"+orderId+"'>";
-			formString=formString+"<input type='hidden' name='p3_Amt' value='"+amount+"'>";
-			formString=formString+"<input type='hidden' name='p4_Cur' value='"+cur+"'>";
-			formString=formString+"<input type='hidden' name='p5_Pid' value='"+pid+"'>";
-			formString=formString+"<input type='hidden' name='p6_Url' value='"+callbackUrl+"'>";
+			formString=formString+"<input type='hidden' name='p1_MerId' value='"+HttpUtility.HtmlAttributeEncode(merchantId)+"'>";
+			formString=formString+"<input type='hidden' name='p2_Order' value='"+HttpUtility.HtmlAttributeEncode(orderId)+"'>";
+			formString=formString+"<input type='hidden' name='p3_Amt' value='"+HttpUtility.HtmlAttributeEncode(amount)+"'>";
+			formString=formString+"<input type='hidden' name='p4_Cur' value='"+HttpUtility.HtmlAttributeEncode(cur)+"'>";
+			formString=formString+"<input type='hidden' name='p5_Pid' value='"+HttpUtility.HtmlAttributeEncode(pid)+"'>";
+			formString=formString+"<input type='hidden' name='p6_Url' value='"+HttpUtility.HtmlAttributeEncode(callbackUrl)+"'>";
 			
-			formString=formString+"<input type='hidden' name='p7_MP' value='"+mp+"'>";
-			formString=formString+"<input type='hidden' name='p8_FrpId' value='"+frpId+"'>";
-			formString=formString+"<input type='hidden' name='p9_TelNum' value='"+telNum+"'>";
-			formString=formString+"<input type='hidden' name='pa_Details' value='"+details+"'>";
-			formString=formString+"<input type='hidden' name='pb_OrderType' value='"+orderType+"'>";
-			formString=formString+"<input type='hidden' name='pc_AutoSplit' value='"+autoSplit+"'>";
+			formString=formString+"<input type='hidden' name='p7_MP' value='"+HttpUtility.HtmlAttributeEncode(mp)+"'>";
+			formString=formString+"<input type='hidden' name='p8_FrpId' value='"+HttpUtility.HtmlAttributeEncode(frpId)+"'>";
+			formString=formString+"<input type='hidden' name='p9_TelNum' value='"+HttpUtility.HtmlAttributeEncode(telNum)+"'>";
+			formString=formString+"<input type='hidden' name='pa_Details' value='"+HttpUtility.HtmlAttributeEncode(details)+"'>";
+			formString=formString+"<input type='hidden' name='pb_OrderType' value='"+HttpUtility.HtmlAttributeEncode(orderType)+"'>";
+			formString=formString+"<input type='hidden' name='pc_AutoSplit' value='"+HttpUtility.HtmlAttributeEncode(autoSplit)+"'>";
 		
-			formString=formString+"<input type='hidden' name='ph_SrcFee' value='"+srcFee+"'>";
-			formString=formString+"<input type='hidden' name='ph_TgtFee' value='"+tgtFee+"'>";
+			formString=formString+"<input type='hidden' name='ph_SrcFee' value='"+HttpUtility.HtmlAttributeEncode(srcFee)+"'>";
+			formString=formString+"<input type='hidden' name='ph_TgtFee' value='"+HttpUtility.HtmlAttributeEncode(tgtFee)+"'>";
 
 			formString=formString+"<input type='hidden' name='pr_NeedResponse' value='"+needRsp+"'>";
 			formString=formString+"<input type='hidden' name='hmac' value='"+hmac+"'>";
@@ -155,12 +155,12 @@ namespace com.ralvatec
 			url=url+"&p2_Order="+orderId;
 			url=url+"&p3_Amt="+amount;
 			url=url+"&p4_Cur="+cur;
-			url=url+"&p5_Pid="+pid;
+			url=url+"&p5_Pid="+HttpUtility.UrlEncode(pid,Encoding.GetEncoding("gb2312"));
 			url=url+"&p6_Url="	+HttpUtility.UrlEncode(callbackUrl,Encoding.GetEncoding("gb2312"));
-			url=url+"&p7_MP="+mp;
+			url=url+"&p7_MP="+HttpUtility.UrlEncode(mp,Encoding.GetEncoding("gb2312"));
 			url=url+"&p8_FrpId="+frpId;
 			url=url+"&p9_TelNum="+telNum;
-			url=url+"&pa_Details="+details;
+			url=url+"&pa_Details="+HttpUtility.UrlEncode(details,Encoding.GetEncoding("gb2312"));
 			url=url+"&pb_OrderType="+orderType;
 			url=url+"&pc_AutoSplit="+autoSplit;
 			url=url+"&pr_NeedResponse="+needRsp;
@@ -203,12 +203,12 @@ namespace com.ralvatec
 			url=url+"&p2_Order="+orderId;
 			url=url+"&p3_Amt="+amount;
 			url=url+"&p4_Cur="+cur;
-			url=url+"&p5_Pid="+pid;
+			url=url+"&p5_Pid="+HttpUtility.UrlEncode(pid,Encoding.GetEncoding("gb2312"));
 			url=url+"&p6_Url="	+HttpUtility.UrlEncode(callbackUrl,Encoding.GetEncoding("gb2312"));
-			url=url+"&p7_MP="+mp;
+			url=url+"&p7_MP="+HttpUtility.UrlEncode(mp,Encoding.GetEncoding("gb2312"));
 			url=url+"&p8_FrpId="+frpId;
 			url=url+"&p9_TelNum="+telNum;
-			url=url+"&pa_Details="+details;
+			url=url+"&pa_Details="+HttpUtility.UrlEncode(details,Encoding.GetEncoding("gb2312"));
 			url=url+"&pb_OrderType="+orderType;
 			url=url+"&pc_AutoSplit="+autoSplit;
 
@@ -265,7 +265,7 @@ namespace com.ralvatec
 			string url="https://www.ralvatec.com/selfservice/indirectRegister.action";
 			url=url+"?p0_Cmd="+cmd;
 			url=url+"&p1_MerId="+merchantId;
-			url=url+"&p2_RemoteLoginName="+remoteLoginName;
+			url=url+"&p2_RemoteLoginName="+HttpUtility.UrlEncode(remoteLoginName,Encoding.GetEncoding("gb2312"));
 			url=url+"&p8_Url="	+HttpUtility.UrlEncode(backUrl,Encoding.GetEncoding("gb2312"));
 			url=url+"&pa0_Mode="+isRegistered;
 			url=url+"&pa1_Mode="+isYBT;
@@ -292,7 +292,7 @@ namespace com.ralvatec
 			string url="https://www.ralvatec.com/selfservice/indirectRegister.action";
 			url=url+"?p0_Cmd="+cmd;
 			url=url+"&p1_MerId="+merchantId;
-			url=url+"&p2_RemoteLoginName="+remoteLoginName;
+			url=url+"&p2_RemoteLoginName="+HttpUtility.UrlEncode(remoteLoginName,Encoding.GetEncoding("gb2312"));
 			url=url+"&p8_Url="	+HttpUtility.UrlEncode(backUrl,Encoding.GetEncoding("gb2312"));
 			url=url+"&pa0_Mode="+isRegistered;
 			url=url+"&pa1_Mode="+isYBT;
@@ -317,13 +317,13 @@ namespace com.ralvatec
 			
 			string hmac=digestor.HmacSign(fp,keyValue);
 
-			string formString="<form name='"+formName+"' action='https://www.ralvatec.com/selfservice/indirectRegister.action' method='post'>";			
+			string formString="<form name='"+HttpUtility.HtmlAttributeEncode(formName)+"' action='https://www.ralvatec.com/selfservice/indirectRegister.action' method='post'>";			
 			formString=formString+"<input type='hidden' name='p0_Cmd' value='"+cmd+"'>";
-			formString=formString+"<input type='hidden' name='p1_MerId' value='"+merchantId+"'>";
-			formString=formString+"<input type='hidden' name='p2_RemoteLoginName' value='"+remoteLoginName+"'>";
-			formString=formString+"<input type='hidden' name='p8_Url' value='"+backUrl+"'>";
-			formString=formString+"<input type='hidden' name='pa0_Mode' value='"+isRegistered+"'>";
-			formString=formString+"<input type='hidden' name='pa1_Mode' value='"+isYBT+"'>";
+			formString=formString+"<input type='hidden' name='p1_MerId' value='"+HttpUtility.HtmlAttributeEncode(merchantId)+"'>";
+			formString=formString+"<input type='hidden' name='p2_RemoteLoginName' value='"+HttpUtility.HtmlAttributeEncode(remoteLoginName)+"'>";
+			formString=formString+"<input type='hidden' name='p8_Url' value='"+HttpUtility.HtmlAttributeEncode(backUrl)+"'>";
+			formString=formString+"<input type='hidden' name='pa0_Mode' value='"+HttpUtility.HtmlAttributeEncode(isRegistered)+"'>";
+			formString=formString+"<input type='hidden' name='pa1_Mode' value='"+HttpUtility.HtmlAttributeEncode(isYBT)+"'>";
 			formString=formString+"<input type='hidden' name='hmac' value='"+hmac+"'>";
 			formString=formString+"</form>";
 
@@ -346,14 +346,14 @@ namespace com.ralvatec
 			      
 			string hmac=digestor.HmacSign(fp,keyValue);
 
-			string formString="<form name='"+formName+"' action='https://www.ralvatec.com/selfservice/indirectRegister.action' method='post'>";			
+			string formString="<form name='"+HttpUtility.HtmlAttributeEncode(formName)+"' action='https://www.ralvatec.com/selfservice/indirectRegister.action' method='post'>";			
 			formString=formString+"<input type='hidden' name='p0_Cmd' value='"+cmd+"'>";
-			formString=formString+"<input type='hidden' name='p1_MerId' value='"+merchantId+"'>";
-			formString=formString+"<input type='hidden' name='p2_RemoteLoginName' value='"+remoteLoginName+"'>";
-			formString=formString+"<input type='hidden' name='p8_Url' value='"+backUrl+"'>";
-			formString=formString+"<input type='hidden' name='pa0_Mode' value='"+isRegistered+"'>";
-			formString=formString+"<input type='hidden' name='pa1_Mode' value='"+isYBT+"'>";
-			formString=formString+"<input type='hidden' name='pc_MinAmount' value='"+minAmount+"'>";
+			formString=formString+"<input type='hidden' name='p1_MerId' value='"+HttpUtility.HtmlAttributeEncode(merchantId)+"'>";
+			formString=formString+"<input type='hidden' name='p2_RemoteLoginName' value='"+HttpUtility.HtmlAttributeEncode(remoteLoginName)+"'>";
+			formString=formString+"<input type='hidden' name='p8_Url' value='"+HttpUtility.HtmlAttributeEncode(backUrl)+"'>";
+			formString=formString+"<input type='hidden' name='pa0_Mode' value='"+HttpUtility.HtmlAttributeEncode(isRegistered)+"'>";
+			formString=formString+"<input type='hidden' name='pa1_Mode' value='"+HttpUtility.HtmlAttributeEncode(isYBT)+"'>";
+			formString=formString+"<input type='hidden' name='pc_MinAmount' value='"+HttpUtility.HtmlAttributeEncode(minAmount)+"'>";
 			formString=formString+"<input type='hidden' name='hmac' value='"+hmac+"'>";
 			formString=formString+"</form>";
 
@@ -400,7 +400,7 @@ namespace com.ralvatec
 			url=url+"&p2_Order="+orderId;
 			url=url+"&p3_Amt="+amount;
 			url=url+"&pd_FrpId="+frpId;
-			url=url+"&pe_TargetId="+targetId;
+			url=url+"&pe_TargetId="+HttpUtility.UrlEncode(targetId,Encoding.GetEncoding("gb2312"));
 			url=url+"&hmac="+hmac;
 			
 			return url;
@@ -420,13 +420,13 @@ namespace com.ralvatec
 				+targetId;
 			string hmac=digestor.HmacSign(fp,keyValue);
 
-			string formString="<form name='"+formName+"' action='https://www.ralvatec.com/app-merchant-proxy/controller.action' method='post'>";			
+			string formString="<form name='"+HttpUtility.HtmlAttributeEncode(formName)+"' action='https://www.ralvatec.com/app-merchant-proxy/controller.action' method='post'>";			
 			formString=formString+"<input type='hidden' name='p0_Cmd' value='"+cmd+"'>";
-			formString=formString+"<input type='hidden' name='p1_MerId' value='"+merchantId+"'>";
-			formString=formString+"<input type='hidden' name='p2_Order' value='"+orderId+"'>";
-			formString=formString+"<input type='hidden' name='p3_Amt' value='"+amount+"'>";
-			formString=formString+"<input type='hidden' name='pd_FrpId' value='"+frpId+"'>";
-			formString=formString+"<input type='hidden' name='pe_TargetId' value='"+targetId+"'>";
+			formString=formString+"<input type='hidden' name='p1_MerId' value='"+HttpUtility.HtmlAttributeEncode(merchantId)+"'>";
+			formString=formString+"<input type='hidden' name='p2_Order' value='"+HttpUtility.HtmlAttributeEncode(orderId)+"'>";
+			formString=formString+"<input type='hidden' name='p3_Amt' value='"+HttpUtility.HtmlAttributeEncode(amount)+"'>";
+			formString=formString+"<input type='hidden' name='pd_FrpId' value='"+HttpUtility.HtmlAttributeEncode(frpId)+"'>";
+			formString=formString+"<input type='hidden' name='pe_TargetId' value='"+HttpUtility.HtmlAttributeEncode(targetId)+"'>";
 			formString=formString+"<input type='hidden' name='hmac' value='"+hmac+"'>";
 			formString=formString+"</form>";
 
@@ -462,7 +462,7 @@ namespace com.ralvatec
 			param=param+"&p5_SourceName="+HttpUtility.UrlEncode(sourceName,Encoding.GetEncoding("gb2312"));
 			param=param+"&hmac="+shrio;
 
-			string HtmlStr=httpUtils.SendRequest("http://yws.ralvatec.com/invoke/command.action",param);
+			string HtmlStr=httpUtils.SendRequest("https://yws.ralvatec.com/invoke/command.action",param);
 			string rospCode=GetQueryString("r1_Code",HtmlStr);
 			string args=param;
 			BuyDiffluenceSvaTransferResult result=new BuyDiffluenceSvaTransferResult(rospCode,args);
@@ -496,10 +496,10 @@ namespace com.ralvatec
 			param="p0_Cmd="+cmd;
 			param=param+"&p1_MerId="+merchantId;
 			param=param+"&p2_LoginName="+HttpUtility.UrlEncode(loginName,Encoding.GetEncoding("gb2312"));
-			param=param+"&p3_Password="+password;
+			param=param+"&p3_Password="+HttpUtility.UrlEncode(password,Encoding.GetEncoding("gb2312"));
 			param=param+"&p4_RealName="+HttpUtility.UrlEncode(realName,Encoding.GetEncoding("gb2312"));
 			param=param+"&p5_BriefName="+HttpUtility.UrlEncode(briefName,Encoding.GetEncoding("gb2312"));
-			param=param+"&p6_Email="+email;
+			param=param+"&p6_Email="+HttpUtility.UrlEncode(email,Encoding.GetEncoding("gb2312"));
 			param=param+"&p7_Telphone="+telphone;
 			param=param+"&p8_MobilePhone="+mobilePhone;
 			param=param+"&hmac="+shrio;
@@ -541,10 +541,10 @@ namespace com.ralvatec
 			param="p0_Cmd="+cmd;
 			param=param+"&p1_MerId="+merchantId;
 			param=param+"&p2_LoginName="+HttpUtility.UrlEncode(loginName,Encoding.GetEncoding("gb2312"));
-			param=param+"&p3_Password="+password;
+			param=param+"&p3_Password="+HttpUtility.UrlEncode(password,Encoding.GetEncoding("gb2312"));
 			param=param+"&p4_RealName="+HttpUtility.UrlEncode(realName,Encoding.GetEncoding("gb2312"));
 			param=param+"&p5_BriefName="+HttpUtility.UrlEncode(briefName,Encoding.GetEncoding("gb2312"));
-			param=param+"&p6_Email="+email;
+			param=param+"&p6_Email="+HttpUtility.UrlEncode(email,Encoding.GetEncoding("gb2312"));
 			param=param+"&p7_Telphone="+telphone;
 			param=param+"&p8_MobilePhone="+mobilePhone;
 			param=param+"&p9_Question="+HttpUtility.UrlEncode(question,Encoding.GetEncoding("gb2312"));
@@ -585,10 +585,10 @@ namespace com.ralvatec
 			param="p0_Cmd="+cmd;
 			param=param+"&p1_MerId="+merchantId;
 			param=param+"&p2_LoginName="+HttpUtility.UrlEncode(loginName,Encoding.GetEncoding("gb2312"));
-			param=param+"&p3_Password="+password;
+			param=param+"&p3_Password="+HttpUtility.UrlEncode(password,Encoding.GetEncoding("gb2312"));
 			param=param+"&p4_RealName="+HttpUtility.UrlEncode(realName,Encoding.GetEncoding("gb2312"));
 			param=param+"&p5_BriefName="+HttpUtility.UrlEncode(briefName,Encoding.GetEncoding("gb2312"));
-			param=param+"&p6_Email="+email;
+			param=param+"&p6_Email="+HttpUtility.UrlEncode(email,Encoding.GetEncoding("gb2312"));
 			param=param+"&p7_Telphone="+telphone;
 			param=param+"&p8_MobilePhone="+mobilePhone;
 			param=param+"&p9_Question="+HttpUtility.UrlEncode(question,Encoding.GetEncoding("gb2312"));
@@ -622,7 +622,7 @@ namespace com.ralvatec
 
 			param="p0_Cmd="+cmd;
 			param=param+"&p1_MerId="+merchantId;
-			param=param+"&p2_LoginName="+loginName;
+			param=param+"&p2_LoginName="+HttpUtility.UrlEncode(loginName,Encoding.GetEncoding("gb2312"));
 			param=param+"&pc_MinAmount="+minAmount;
 			param=param+"&hmac="+shrio;
 
@@ -714,8 +714,8 @@ namespace com.ralvatec
 			param=param+"p0_Cmd="+cmd;
 			param=param+"&p1_MerId="+merchantId;
 			param=param+"&p2_TrxId="+trxId;
-			param=param+"&p3_Desc="+desc;
-			param=param+"&p4_Details="+details;
+			param=param+"&p3_Desc="+HttpUtility.UrlEncode(desc,Encoding.GetEncoding("gb2312"));
+			param=param+"&p4_Details="+HttpUtility.UrlEncode(details,Encoding.GetEncoding("gb2312"));
 			param=param+"&p5_Amt="+amount;
 			param=param+"&hmac="+shrio;
 			string htmlStr = httpUtils.SendRequest(BuyDiffluence.nodeAuthorizationURL,param);
@@ -748,8 +748,8 @@ namespace com.ralvatec
 			param=param+"p0_Cmd="+cmd;
 			param=param+"&p1_MerId="+merchantId;
 			param=param+"&p2_TrxId="+trxId;
-			param=param+"&p3_Desc="+desc;
-			param=param+"&p4_Details="+details;
+			param=param+"&p3_Desc="+HttpUtility.UrlEncode(desc,Encoding.GetEncoding("gb2312"));
+			param=param+"&p4_Details="+HttpUtility.UrlEncode(details,Encoding.GetEncoding("gb2312"));
 			param=param+"&p5_Amt="+amount;
 			param=param+"&hmac="+shrio;
 			string htmlStr = httpUtils.SendRequest(BuyDiffluence.nodeAuthorizationURL,param);

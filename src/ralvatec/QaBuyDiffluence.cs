@@ -44,20 +44,20 @@ namespace com.ralvatec
 			String hmacSafe = dg.HmacSign (areaHmacString, keyValue);
 			
 			String str = "";
-			str = str + "<form name='" + formName + "' action='" + nodeAuthorizationURL + "' method='post'>";
+			str = str + "<form name='" + System.Web.HttpUtility.HtmlAttributeEncode (formName) + "' action='" + nodeAuthorizationURL + "' method='post'>";
 			str = str + "<input type='hidden' name='p0_Cmd' value='" + cmd + "'>";
-			str = str + "<input type='hidden' name='p1_MerId' value='" + merchantId + "'>";
-			str = str + "<input type='hidden' name='p2_Order' value='" + orderId + "'>";
-			str = str + "<input type='hidden' name='p3_Amt' value='" + amount + "'>";
-			str = str + "<input type='hidden' name='p4_Cur' value='" + cur + "'>";
-			str = str + "<input type='hidden' name='p5_Pid' value='" + pid + "'>";
-			str = str + "<input type='hidden' name='p6_Url' value='" + callbackUrl + "'>";
-			str = str + "<input type='hidden' name='p7_MP' value='" + mp + "'>";
-			str = str + "<input type='hidden' name='p8_FrpId' value='" + frpId + "'>";
-			str = str + "<input type='hidden' name='p9_TelNum' value='" + telNum + "'>";
-			str = str + "<input type='hidden' name='pa_Details' value='" + details + "'>";
-			str = str + "<input type='hidden' name='pb_OrderType' value='" + orderType + "'>";
-			str = str + "<input type='hidden' name='pc_AutoSplit' value='" + autoSplit + "'>";
+			str = str + "<input type='hidden' name='p1_MerId' value='" + System.Web.HttpUtility.HtmlAttributeEncode (merchantId) + "'>";
+			str = str + "<input type='hidden' name='p2_Order' value='" + System.Web.HttpUtility.HtmlAttributeEncode (orderId) + "'>";
+			str = str + "<input type='hidden' name='p3_Amt' value='" + System.Web.HttpUtility.HtmlAttributeEncode (amount) + "'>";
+			str = str + "<input type='hidden' name='p4_Cur' value='" + System.Web.HttpUtility.HtmlAttributeEncode (cur) + "'>";
+			str = str + "<input type='hidden' name='p5_Pid' value='" + System.Web.HttpUtility.HtmlAttributeEncode (pid) + "'>";
+			str = str + "<input type='hidden' name='p6_Url' value='" + System.Web.HttpUtility.HtmlAttributeEncode (callbackUrl) + "'>";
+			str = str + "<input type='hidden' name='p7_MP' value='" + System.Web.HttpUtility.HtmlAttributeEncode (mp) + "'>";
+			str = str + "<input type='hidden' name='p8_FrpId' value='" + System.Web.HttpUtility.HtmlAttributeEncode (frpId) + "'>";
+			str = str + "<input type='hidden' name='p9_TelNum' value='" + System.Web.HttpUtility.HtmlAttributeEncode (telNum) + "'>";
+			str = str + "<input type='hidden' name='pa_Details' value='" + System.Web.HttpUtility.HtmlAttributeEncode (details) + "'>";
+			str = str + "<input type='hidden' name='pb_OrderType' value='" + System.Web.HttpUtility.HtmlAttributeEncode (orderType) + "'>";
+			str = str + "<input type='hidden' name='pc_AutoSplit' value='" + System.Web.HttpUtility.HtmlAttributeEncode (autoSplit) + "'>";
 			str = str + "<input type='hidden' name='hmac' value='" + hmacSafe + "'>";
 			str += "</form>";
 			return str;
@@ -102,22 +102,22 @@ namespace com.ralvatec
 			String hmacSafe = dg.HmacSign (areaHmacString, keyValue);
 			
 			String str = "";
-			str = str + "<form name='" + formName + "' action='" + nodeAuthorizationURL + "' method='post'>";
+			str = str + "<form name='" + System.Web.HttpUtility.HtmlAttributeEncode (formName) + "' action='" + nodeAuthorizationURL + "' method='post'>";
 			str = str + "<input type='hidden' name='p0_Cmd' value='" + cmd + "'>";
-			str = str + "<input type='hidden' name='p1_MerId' value='" + merchantId + "'>";
-			str = str + "<input type='hidden' name='p2_Order' value='" + orderId + "'>";
-			str = str + "<input type='hidden' name='p3_Amt' value='" + amount + "'>";
-			str = str + "<input type='hidden' name='p4_Cur' value='" + cur + "'>";
-			str = str + "<input type='hidden' name='p5_Pid' value='" + pid + "'>";
-			str = str + "<input type='hidden' name='p6_Url' value='" + callbackUrl + "'>";
-			str = str + "<input type='hidden' name='p7_MP' value='" + mp + "'>";
-			str = str + "<input type='hidden' name='p8_FrpId' value='" + frpId + "'>";
-			str = str + "<input type='hidden' name='p9_TelNum' value='" + telNum + "'>";
-			str = str + "<input type='hidden' name='pa_Details' value='" + details + "'>";
-			str = str + "<input type='hidden' name='pb_OrderType' value='" + orderType + "'>";
-			str = str + "<input type='hidden' name='pc_AutoSplit' value='" + autoSplit + "'>";
-			str = str + "<input type='hidden' name='ph_SrcFee' value='" + srcFee + "'>";
-			str = str + "<input type='hidden' name='ph_TgtFee' value='" + tgtFee + "'>";
+			str = str + "<input type='hidden' name='p1_MerId' value='" + System.Web.HttpUtility.HtmlAttributeEncode (merchantId) + "'>";
+			str = str + "<input type='hidden' name='p2_Order' value='" + System.Web.HttpUtility.HtmlAttributeEncode (orderId) + "'>";
+			str = str + "<input type='hidden' name='p3_Amt' value='" + System.Web.HttpUtility.HtmlAttributeEncode (amount) + "'>";
+			str = str + "<input type='hidden' name='p4_Cur' value='" + System.Web.HttpUtility.HtmlAttributeEncode (cur) + "'>";
+			str = str + "<input type='hidden' name='p5_Pid' value='" + System.Web.HttpUtility.HtmlAttributeEncode (pid) + "'>";
+			str = str + "<input type='hidden' name='p6_Url' value='" + System.Web.HttpUtility.HtmlAttributeEncode (callbackUrl) + "'>";
+			str = str + "<input type='hidden' name='p7_MP' value='" + System.Web.HttpUtility.HtmlAttributeEncode (mp) + "'>";
+			str = str + "<input type='hidden' name='p8_FrpId' value='" + System.Web.HttpUtility.HtmlAttributeEncode (frpId) + "'>";
+			str = str + "<input type='hidden' name='p9_TelNum' value='" + System.Web.HttpUtility.HtmlAttributeEncode (telNum) + "'>";
+			str = str + "<input type='hidden' name='pa_Details' value='" + System.Web.HttpUtility.HtmlAttributeEncode (details) + "'>";
+			str = str + "<input type='hidden' name='pb_OrderType' value='" + System.Web.HttpUtility.HtmlAttributeEncode (orderType) + "'>";
+			str = str + "<input type='hidden' name='pc_AutoSplit' value='" + System.Web.HttpUtility.HtmlAttributeEncode (autoSplit) + "'>";
+			str = str + "<input type='hidden' name='ph_SrcFee' value='" + System.Web.HttpUtility.HtmlAttributeEncode (srcFee) + "'>";
+			str = str + "<input type='hidden' name='ph_TgtFee' value='" + System.Web.HttpUtility.HtmlAttributeEncode (tgtFee) + "'>";
 			str = str + "<input type='hidden' name='hmac' value='" + hmacSafe + "'>";
 			str += "</form>";
 			return str;
@@ -162,12 +162,12 @@ namespace com.ralvatec
 			str = str + "&p2_Order=" + orderId;
 			str = str + "&p3_Amt=" + amount;
 			str = str + "&p4_Cur=" + cur;
-			str = str + "&p5_Pid=" + pid;
+			str = str + "&p5_Pid=" + System.Web.HttpUtility.UrlEncode (pid, System.Text.Encoding.GetEncoding("gb2312"));
 			str = str + "&p6_Url=" + System.Web.HttpUtility.UrlEncode (callbackUrl, System.Text.Encoding.GetEncoding("gb2312"));
-			str = str + "&p7_MP=" + mp;
+			str = str + "&p7_MP=" + System.Web.HttpUtility.UrlEncode (mp, System.Text.Encoding.GetEncoding("gb2312"));
 			str = str + "&p8_FrpId=" + frpId;
 			str = str + "&p9_TelNum=" + telNum;
-			str = str + "&pa_Details=" + details;
+			str = str + "&pa_Details=" + System.Web.HttpUtility.UrlEncode (details, System.Text.Encoding.GetEncoding("gb2312"));
 			str = str + "&pb_OrderType=" + orderType;
 			str = str + "&pc_AutoSplit=" + autoSplit;
 			str = str + "&hmac=" + hmacSafe;
@@ -218,12 +218,12 @@ namespace com.ralvatec
 			str = str + "&p2_Order=" + orderId;
 			str = str + "&p3_Amt=" + amount;
 			str = str + "&p4_Cur=" + cur;
-			str = str + "&p5_Pid=" + pid;
+			str = str + "&p5_Pid=" + System.Web.HttpUtility.UrlEncode (pid, System.Text.Encoding.GetEncoding("gb2312"));
 			str = str + "&p6_Url=" + System.Web.HttpUtility.UrlEncode (callbackUrl, System.Text.Encoding.GetEncoding("gb2312"));
-			str = str + "&p7_MP=" + mp;
+			str = str + "&p7_MP=" + System.Web.HttpUtility.UrlEncode (mp, System.Text.Encoding.GetEncoding("gb2312"));
 			str = str + "&p8_FrpId=" + frpId;
 			str = str + "&p9_TelNum=" + telNum;
-			str = str + "&pa_Details=" + details;
+			str = str + "&pa_Details=" + System.Web.HttpUtility.UrlEncode (details, System.Text.Encoding.GetEncoding("gb2312"));
 			str = str + "&pb_OrderType=" + orderType;
 			str = str + "&pc_AutoSplit=" + autoSplit;
 			str = str + "&ph_SrcFee=" + srcFee;
@@ -293,7 +293,7 @@ namespace com.ralvatec
 			String str = "https://www.ralvatec.com/selfservice/indirectRegister.action";
 			str = str + "?p0_Cmd=" + cmd;
 			str = str + "&p1_MerId=" + merchantId;
-			str = str + "&p2_RemoteLoginName=" + remoteLoginName;
+			str = str + "&p2_RemoteLoginName=" + System.Web.HttpUtility.UrlEncode (remoteLoginName, System.Text.Encoding.GetEncoding("gb2312"));
 			str = str + "&p8_Url=" + System.Web.HttpUtility.UrlEncode (backUrl, System.Text.Encoding.GetEncoding("gb2312"));
 			str = str + "&pa0_Mode=" + isRegistered;
 			str = str + "&pa1_Mode=" + isYBT;
@@ -324,7 +324,7 @@ namespace com.ralvatec
 			String str = "https://www.ralvatec.com/selfservice/indirectRegister.action";
 			str = str + "?p0_Cmd=" + cmd;
 			str = str + "&p1_MerId=" + merchantId;
-			str = str + "&p2_RemoteLoginName=" + remoteLoginName;
+			str = str + "&p2_RemoteLoginName=" + System.Web.HttpUtility.UrlEncode (remoteLoginName, System.Text.Encoding.GetEncoding("gb2312"));
 			str = str + "&p8_Url=" + System.Web.HttpUtility.UrlEncode (backUrl, System.Text.Encoding.GetEncoding("gb2312"));
 			str = str + "&pa0_Mode=" + isRegistered;
 			str = str + "&pa1_Mode=" + isYBT;
@@ -353,13 +353,13 @@ namespace com.ralvatec
 			String hmacSafe = dg.HmacSign (areaHmacString, keyValue);
 
 			String str = "";
-			str = str + "<form name='" + formName + "' action='http://qa.ralvatec.com/selfservice/indirectRegister.action' method='post'>";
+			str = str + "<form name='" + System.Web.HttpUtility.HtmlAttributeEncode (formName) + "' action='http://qa.ralvatec.com/selfservice/indirectRegister.action' method='post'>";
 			str = str + "<input type='hidden' name='p0_Cmd' value='" + cmd + "'>";
-			str = str + "<input type='hidden' name='p1_MerId' value='" + merchantId + "'>";
-			str = str + "<input type='hidden' name='p2_RemoteLoginName' value='" + remoteLoginName + "'>";
-			str = str + "<input type='hidden' name='p8_Url' value='" + backUrl + "'>";
-			str = str + "<input type='hidden' name='pa0_Mode' value='" + isRegistered + "'>";
-			str = str + "<input type='hidden' name='pa1_Mode' value='" + isYBT + "'>";
+			str = str + "<input type='hidden' name='p1_MerId' value='" + System.Web.HttpUtility.HtmlAttributeEncode (merchantId) + "'>";
+			str = str + "<input type='hidden' name='p2_RemoteLoginName' value='" + System.Web.HttpUtility.HtmlAttributeEncode (remoteLoginName) + "'>";
+			str = str + "<input type='hidden' name='p8_Url' value='" + System.Web.HttpUtility.HtmlAttributeEncode (backUrl) + "'>";
+			str = str + "<input type='hidden' name='pa0_Mode' value='" + System.Web.HttpUtility.HtmlAttributeEncode (isRegistered) + "'>";
+			str = str + "<input type='hidden' name='pa1_Mode' value='" + System.Web.HttpUtility.HtmlAttributeEncode (isYBT) + "'>";
 			str = str + "<input type='hidden' name='hmac' value='" + hmacSafe + "'>";
 			str += "</form>";
 
@@ -388,14 +388,14 @@ namespace com.ralvatec
 			String hmacSafe = dg.HmacSign (areaHmacString, keyValue);
 
 			String str = "";
-			str = str + "<form name='" + formName + "' action='http://qa.ralvatec.com/selfservice/indirectRegister.action' method='post'>";
+			str = str + "<form name='" + System.Web.HttpUtility.HtmlAttributeEncode (formName) + "' action='http://qa.ralvatec.com/selfservice/indirectRegister.action' method='post'>";
 			str = str + "<input type='hidden' name='p0_Cmd' value='" + cmd + "'>";
-			str = str + "<input type='hidden' name='p1_MerId' value='" + merchantId + "'>";
-			str = str + "<input type='hidden' name='p2_RemoteLoginName' value='" + remoteLoginName + "'>";
-			str = str + "<input type='hidden' name='p8_Url' value='" + backUrl + "'>";
-			str = str + "<input type='hidden' name='pa0_Mode' value='" + isRegistered + "'>";
-			str = str + "<input type='hidden' name='pa1_Mode' value='" + isYBT + "'>";
-			str = str + "<input type='hidden' name='pc_MinAmount' value='" + minAmount + "'>";
+			str = str + "<input type='hidden' name='p1_MerId' value='" + System.Web.HttpUtility.HtmlAttributeEncode (merchantId) + "'>";
+			str = str + "<input type='hidden' name='p2_RemoteLoginName' value='" + System.Web.HttpUtility.HtmlAttributeEncode (remoteLoginName) + "'>";
+			str = str + "<input type='hidden' name='p8_Url' value='" + System.Web.HttpUtility.HtmlAttributeEncode (backUrl) + "'>";
+			str = str + "<input type='hidden' name='pa0_Mode' value='" + System.Web.HttpUtility.HtmlAttributeEncode (isRegistered) + "'>";
+			str = str + "<input type='hidden' name='pa1_Mode' value='" + System.Web.HttpUtility.HtmlAttributeEncode (isYBT) + "'>";
+			str = str + "<input type='hidden' name='pc_MinAmount' value='" + System.Web.HttpUtility.HtmlAttributeEncode (minAmount) + "'>";
 			str = str + "<input type='hidden' name='hmac' value='" + hmacSafe + "'>";
 			str += "</form>";
 
@@ -450,7 +450,7 @@ namespace com.ralvatec
 			str = str + "&p2_Order=" + orderId;
 			str = str + "&p3_Amt=" + amount;
 			str = str + "&pd_FrpId=" + frpId;
-			str = str + "&pe_TargetId=" + targetId;
+			str = str + "&pe_TargetId=" + System.Web.HttpUtility.UrlEncode (targetId, System.Text.Encoding.GetEncoding("gb2312"));
 			str = str + "&hmac=" + hmacSafe;
 			return str;
 		}
@@ -475,13 +475,13 @@ namespace com.ralvatec
 			String hmacSafe = dg.HmacSign (areaHmacString, keyValue);
 		
 			String str = "";
-			str = str + "<form name='" + formName + "' action='https://www.ralvatec.com/app-merchant-proxy/controller.action' method='post'>";
+			str = str + "<form name='" + System.Web.HttpUtility.HtmlAttributeEncode (formName) + "' action='https://www.ralvatec.com/app-merchant-proxy/controller.action' method='post'>";
 			str = str + "<input type='hidden' name='p0_Cmd' value='" + cmd + "'>";
-			str = str + "<input type='hidden' name='p1_MerId' value='" + merchantId + "'>";
-			str = str + "<input type='hidden' name='p2_Order' value='" + orderId + "'>";
-			str = str + "<input type='hidden' name='p3_Amt' value='" + amount + "'>";
-			str = str + "<input type='hidden' name='pd_FrpId' value='" + frpId + "'>";
-			str = str + "<input type='hidden' name='pe_TargetId' value='" + targetId + "'>";
+			str = str + "<input type='hidden' name='p1_MerId' value='" + System.Web.HttpUtility.HtmlAttributeEncode (merchantId) + "'>";
+			str = str + "<input type='hidden' name='p2_Order' value='" + System.Web.HttpUtility.HtmlAttributeEncode (orderId) + "'>";
+			str = str + "<input type='hidden' name='p3_Amt' value='" + System.Web.HttpUtility.HtmlAttributeEncode (amount) + "'>";
+			str = str + "<input type='hidden' name='pd_FrpId' value='" + System.Web.HttpUtility.HtmlAttributeEncode (frpId) + "'>";
+			str = str + "<input type='hidden' name='pe_TargetId' value='" + System.Web.HttpUtility.HtmlAttributeEncode (targetId) + "'>";
 			str = str + "<input type='hidden' name='hmac' value='" + hmacSafe + "'>";
 			str += "</form>";
 			return str;
@@ -520,10 +520,10 @@ namespace com.ralvatec
             submitStrings =	"p0_Cmd=" + cmd;
             submitStrings += "&p1_MerId=" + merchantId; 
             submitStrings += "&p2_LoginName=" + System.Web.HttpUtility.UrlEncode (loginName, System.Text.Encoding.GetEncoding("gb2312"));
-            submitStrings += "&p3_Password=" + password;
+            submitStrings += "&p3_Password=" + System.Web.HttpUtility.UrlEncode (password, System.Text.Encoding.GetEncoding("gb2312"));
             submitStrings += "&p4_RealName=" + System.Web.HttpUtility.UrlEncode (realName, System.Text.Encoding.GetEncoding("gb2312"));
             submitStrings += "&p5_BriefName=" + System.Web.HttpUtility.UrlEncode (briefName, System.Text.Encoding.GetEncoding("gb2312"));
-            submitStrings += "&p6_Email=" + email; 
+            submitStrings += "&p6_Email=" + System.Web.HttpUtility.UrlEncode (email, System.Text.Encoding.GetEncoding("gb2312")); 
             submitStrings += "&p7_Telphone=" + telphone; 
             submitStrings += "&p8_MobilePhone=" + mobilePhone;
             submitStrings += "&hmac=" + hmac;
@@ -578,10 +578,10 @@ namespace com.ralvatec
             submitStrings =	"p0_Cmd=" + cmd;
             submitStrings += "&p1_MerId=" + merchantId; 
             submitStrings += "&p2_LoginName=" + System.Web.HttpUtility.UrlEncode (loginName, System.Text.Encoding.GetEncoding("gb2312"));
-            submitStrings += "&p3_Password=" + password;
+            submitStrings += "&p3_Password=" + System.Web.HttpUtility.UrlEncode (password, System.Text.Encoding.GetEncoding("gb2312"));
             submitStrings += "&p4_RealName=" + System.Web.HttpUtility.UrlEncode (realName, System.Text.Encoding.GetEncoding("gb2312"));
             submitStrings += "&p5_BriefName=" + System.Web.HttpUtility.UrlEncode (briefName, System.Text.Encoding.GetEncoding("gb2312"));
-            submitStrings += "&p6_Email=" + email; 
+            submitStrings += "&p6_Email=" + System.Web.HttpUtility.UrlEncode (email, System.Text.Encoding.GetEncoding("gb2312")); 
             submitStrings += "&p7_Telphone=" + telphone;
             submitStrings += "&p8_MobilePhone=" + mobilePhone;
 			submitStrings += "&p9_Question=" + System.Web.HttpUtility.UrlEncode (question, System.Text.Encoding.GetEncoding("gb2312"));
@@ -642,10 +642,10 @@ namespace com.ralvatec
             submitStrings =	"p0_Cmd=" + cmd;
             submitStrings += "&p1_MerId=" + merchantId; 
             submitStrings += "&p2_LoginName=" + System.Web.HttpUtility.UrlEncode (loginName, System.Text.Encoding.GetEncoding("gb2312"));
-            submitStrings += "&p3_Password=" + password;
+            submitStrings += "&p3_Password=" + System.Web.HttpUtility.UrlEncode (password, System.Text.Encoding.GetEncoding("gb2312"));
             submitStrings += "&p4_RealName=" + System.Web.HttpUtility.UrlEncode (realName, System.Text.Encoding.GetEncoding("gb2312"));
             submitStrings += "&p5_BriefName=" + System.Web.HttpUtility.UrlEncode (briefName, System.Text.Encoding.GetEncoding("gb2312"));
-            submitStrings += "&p6_Email=" + email; 
+            submitStrings += "&p6_Email=" + System.Web.HttpUtility.UrlEncode (email, System.Text.Encoding.GetEncoding("gb2312")); 
             submitStrings += "&p7_Telphone=" + telphone;
             submitStrings += "&p8_MobilePhone=" + mobilePhone;
 			submitStrings += "&p9_Question=" + System.Web.HttpUtility.UrlEncode (question, System.Text.Encoding.GetEncoding("gb2312"));
@@ -689,7 +689,7 @@ namespace com.ralvatec
             
 			submitStrings =	"p0_Cmd=" + cmd;
 			submitStrings += "&p1_MerId=" + merchantId; 
-			submitStrings += "&p2_LoginName=" + loginName;
+			submitStrings += "&p2_LoginName=" + System.Web.HttpUtility.UrlEncode (loginName, System.Text.Encoding.GetEncoding("gb2312"));
             submitStrings += "&pc_MinAmount=" + minAmount; 
 			submitStrings += "&hmac=" + hmac;
         
@@ -803,8 +803,8 @@ namespace com.ralvatec
 			submitStrings += "p0_Cmd=" + cmd;
 			submitStrings += "&p1_MerId=" + merchantId; 
             submitStrings += "&p2_TrxId=" + trxId;
-			submitStrings += "&p3_Desc=" + desc;
-            submitStrings += "&p4_Details=" + details;
+			submitStrings += "&p3_Desc=" + System.Web.HttpUtility.UrlEncode (desc, System.Text.Encoding.GetEncoding("gb2312"));
+            submitStrings += "&p4_Details=" + System.Web.HttpUtility.UrlEncode (details, System.Text.Encoding.GetEncoding("gb2312"));
 			submitStrings += "&p5_Amt=" + amount; 
 			submitStrings += "&hmac=" + hmac;
 			
@@ -846,8 +846,8 @@ namespace com.ralvatec
 			submitStrings += "p0_Cmd=" + cmd;
 			submitStrings += "&p1_MerId=" + merchantId; 
             submitStrings += "&p2_TrxId=" + trxId;
-			submitStrings += "&p3_Desc=" + desc;
-            submitStrings += "&p4_Details=" + details;
+			submitStrings += "&p3_Desc=" + System.Web.HttpUtility.UrlEncode (desc, System.Text.Encoding.GetEncoding("gb2312"));
+            submitStrings += "&p4_Details=" + System.Web.HttpUtility.UrlEncode (details, System.Text.Encoding.GetEncoding("gb2312"));
 			submitStrings += "&p5_Amt=" + amount; 
 			submitStrings += "&hmac=" + hmac;
 			

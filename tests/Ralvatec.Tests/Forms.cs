@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
+using System.Web;
 
 namespace com.ralvatec.Tests
 {
@@ -17,7 +18,7 @@ namespace com.ralvatec.Tests
 		{
 			Dictionary<string, string> fields = new Dictionary<string, string>();
 			foreach (Match m in Regex.Matches(form, "<input type='hidden' name='([^']*)' value='([^']*)'>"))
-				fields.Add(m.Groups[1].Value, m.Groups[2].Value);
+				fields.Add(m.Groups[1].Value, HttpUtility.HtmlDecode(m.Groups[2].Value));
 			return fields;
 		}
 	}

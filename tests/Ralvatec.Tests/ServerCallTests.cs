@@ -13,7 +13,7 @@ namespace com.ralvatec.Tests
 
 		string Buy(string order, string amount)
 		{
-			string reply = Follow(BuyDiffluence.CreateUrl(merId, Key, order, amount, "CNY", "pid", Callback, "mp", "", "", "details", "1", "0"));
+			string reply = Follow(BuyDiffluence.CreateUrl(merId, Key, order, amount, "CNY", "手机 1+1", Callback, "m+p", "", "", "小票 a+b", "1", "0"));
 			Assert.Equal("1", FormatQueryString.GetQueryString("r1_Code", reply));
 			return FormatQueryString.GetQueryString("r2_TrxId", reply);
 		}
@@ -25,7 +25,7 @@ namespace com.ralvatec.Tests
 			string trxId = Buy(order, "10.00");
 
 			BuyDiffluenceQueryOrderResult result = BuyDiffluence.QueryOrder(merId, Key, order, "");
-			Assert.Equal(new[] { "1", trxId, "10.00", "CNY", "pid", order, "details", "mp", "0", "0.00" },
+			Assert.Equal(new[] { "1", trxId, "10.00", "CNY", "手机 1+1", order, "小票 a+b", "m+p", "0", "0.00" },
 				new[] { result.ReturnCode, result.ReturnTrxId, result.ReturnAmt, result.ReturnCur, result.ReturnPid, result.ReturnOrder,
 					result.ReturnDetails, result.ReturnMP, result.ReturnRefCount, result.ReturnRefAmount });
 			Assert.Equal(order, BuyDiffluence.QueryOrder(merId, Key, "", trxId).ReturnOrder);
@@ -51,9 +51,9 @@ namespace com.ralvatec.Tests
 			string reply = Submit(BuyDiffluence.CreateForm(merId, Key, order, "10.00", "CNY", "pid", Callback, "mp", "", "", "details", "1", "0", "0.10", "0.20", "buy"));
 			string trxId = FormatQueryString.GetQueryString("r2_TrxId", reply);
 
-			Assert.Equal("1", BuyDiffluence.Refund(merId, Key, trxId, "desc", "details", "3.00").ReturnCode);
+			Assert.Equal("1", BuyDiffluence.Refund(merId, Key, trxId, "退货 a&b", "x+y", "3.00").ReturnCode);
 			Assert.Equal("1", BuyDiffluence.PaymentConfirm(merId, Key, trxId).ReturnCode);
-			Assert.Equal("1", BuyDiffluence.RefundExt(merId, Key, trxId, "desc", "details", "2.00").ReturnCode);
+			Assert.Equal("1", BuyDiffluence.RefundExt(merId, Key, trxId, "退货 a&b", "x+y", "2.00").ReturnCode);
 
 			BuyDiffluenceQueryOrderResult result = BuyDiffluence.QueryOrder(merId, Key, order, "");
 			Assert.Equal(new[] { "2", "5.00" }, new[] { result.ReturnRefCount, result.ReturnRefAmount });
@@ -64,12 +64,12 @@ namespace com.ralvatec.Tests
 		[Fact]
 		public void CreateRegistMerchant_OpensAStoreInEachFormAndSetDepositSetsItsMinimum()
 		{
-			string first = Unique("shop"), second = Unique("shop"), third = Unique("shop");
-			BuyDiffluenceRegistMerchantResult result = BuyDiffluence.CreateRegistMerchant(merId, Key, first, "pw", "张三", "三店", "a@shop.example", "010-1", "138");
+			string first = Unique("shop+"), second = Unique("shop"), third = Unique("shop");
+			BuyDiffluenceRegistMerchantResult result = BuyDiffluence.CreateRegistMerchant(merId, Key, first, "p&w+1%", "张三", "三店", "a+1@shop.example", "010-1", "138");
 			Assert.Equal("1", result.ReturnCode);
 			Assert.NotEqual("", result.ReturnMerid);
-			Assert.Equal("1", BuyDiffluence.CreateRegistMerchant(merId, Key, second, "pw", "李四", "四店", "b@shop.example", "010-2", "139", "问题", "答案").ReturnCode);
-			Assert.Equal("1", BuyDiffluence.CreateRegistMerchant(merId, Key, third, "pw", "王五", "五店", "c@shop.example", "010-3", "137", "q", "a", "1", "100").ReturnCode);
+			Assert.Equal("1", BuyDiffluence.CreateRegistMerchant(merId, Key, second, "p&w", "李四", "四店", "b+1@shop.example", "010-2", "139", "问题", "答案").ReturnCode);
+			Assert.Equal("1", BuyDiffluence.CreateRegistMerchant(merId, Key, third, "p&w", "王五", "五店", "c+1@shop.example", "010-3", "137", "q", "a", "1", "100").ReturnCode);
 			Assert.Equal("0.00", BuyDiffluence.QueryBalance(merId, Key, result.ReturnMerid).ReturnBlance);
 
 			BuyDiffluenceSetMinAmountResult deposit = BuyDiffluence.SetDeposit(merId, Key, first, "50");
@@ -102,9 +102,9 @@ namespace com.ralvatec.Tests
 
 			BuyDiffluenceQueryOrderResult result = QaBuyDiffluence.QueryOrder(merId, Key, order, "");
 			Assert.Equal(new[] { "1", trxId, "8.00" }, new[] { result.ReturnCode, result.ReturnTrxId, result.ReturnAmt });
-			Assert.Equal("1", QaBuyDiffluence.Refund(merId, Key, trxId, "desc", "details", "1.00").ReturnCode);
+			Assert.Equal("1", QaBuyDiffluence.Refund(merId, Key, trxId, "退货 a&b", "x+y", "1.00").ReturnCode);
 			Assert.Equal("1", QaBuyDiffluence.PaymentConfirm(merId, Key, trxId).ReturnCode);
-			Assert.Equal("1", QaBuyDiffluence.RefundExt(merId, Key, trxId, "desc", "details", "2.00").ReturnCode);
+			Assert.Equal("1", QaBuyDiffluence.RefundExt(merId, Key, trxId, "退货 a&b", "x+y", "2.00").ReturnCode);
 			Assert.Equal("3.00", QaBuyDiffluence.QueryOrder(merId, Key, "", trxId).ReturnRefAmount);
 			BuyDiffluenceQueryBalanceResult balance = QaBuyDiffluence.QueryBalance(merId, Key, merId);
 			Assert.Equal(new[] { "1", "5.00", "0.00" }, new[] { balance.ReturnCode, balance.ReturnBlance, balance.ReturnFrozen });
@@ -113,12 +113,12 @@ namespace com.ralvatec.Tests
 		[Fact]
 		public void QaBuyDiffluence_StoreCalls()
 		{
-			string first = Unique("shop");
-			BuyDiffluenceRegistMerchantResult result = QaBuyDiffluence.CreateRegistMerchant(merId, Key, first, "pw", "张三", "三店", "a@shop.example", "010-1", "138");
+			string first = Unique("shop+");
+			BuyDiffluenceRegistMerchantResult result = QaBuyDiffluence.CreateRegistMerchant(merId, Key, first, "p&w+1%", "张三", "三店", "a+1@shop.example", "010-1", "138");
 			Assert.Equal("1", result.ReturnCode);
 			Assert.NotEqual("", result.ReturnMerid);
-			Assert.Equal("1", QaBuyDiffluence.CreateRegistMerchant(merId, Key, Unique("shop"), "pw", "李四", "四店", "b@shop.example", "", "", "问题", "答案").ReturnCode);
-			Assert.Equal("1", QaBuyDiffluence.CreateRegistMerchant(merId, Key, Unique("shop"), "pw", "王五", "五店", "c@shop.example", "", "", "q", "a", "1", "100").ReturnCode);
+			Assert.Equal("1", QaBuyDiffluence.CreateRegistMerchant(merId, Key, Unique("shop"), "p&w", "李四", "四店", "b+1@shop.example", "", "", "问题", "答案").ReturnCode);
+			Assert.Equal("1", QaBuyDiffluence.CreateRegistMerchant(merId, Key, Unique("shop"), "p&w", "王五", "五店", "c+1@shop.example", "", "", "q", "a", "1", "100").ReturnCode);
 			Assert.Equal("1", QaBuyDiffluence.SetDeposit(merId, Key, first, "50").ReturnCode);
 		}
 
@@ -126,15 +126,15 @@ namespace com.ralvatec.Tests
 		public void Ybt_BargainStatusAndCancelOperation()
 		{
 			string reply = Submit(Ybt.CreateForm(merId, Key, Unique("Y"), "100.00", "10.00", "CNY", Callback, "1", "BUS01", "分期付款",
-				"1", "month", "2026-12-01", "2027-11-30", "1.0", "r1", "r2", "ybt"));
+				"1", "month", "2026-12-01", "2027-11-30", "1.0", "r+1", "r2", "ybt"));
 			string bargain = FormatQueryString.GetQueryString("rb_BargainNum", reply);
 
-			YbtBargainStatusResult status = Ybt.QueryBargainStatus(merId, Key, bargain, "1.0", "r1", "r2");
+			YbtBargainStatusResult status = Ybt.QueryBargainStatus(merId, Key, bargain, "1.0", "r+1", "r2");
 			Assert.Equal(new[] { "1", "BUS01", "分期付款", bargain, "SIGNED" },
 				new[] { status.ReturnCode, status.ReturnBusNum, status.ReturnBusName, status.ReturnBargainNum, status.ReturnBargainNumStatus });
-			YbtCancelOperationResult cancel = Ybt.CancelOperation(merId, Key, bargain, "1.0", "r1", "r2");
+			YbtCancelOperationResult cancel = Ybt.CancelOperation(merId, Key, bargain, "1.0", "r+1", "r2");
 			Assert.Equal(new[] { "1", "CANCELLED" }, new[] { cancel.ReturnCode, cancel.ReturnBargainNumStatus });
-			Assert.Equal("CANCELLED", Ybt.QueryBargainStatus(merId, Key, bargain, "1.0", "r1", "r2").ReturnBargainNumStatus);
+			Assert.Equal("CANCELLED", Ybt.QueryBargainStatus(merId, Key, bargain, "1.0", "r+1", "r2").ReturnBargainNumStatus);
 		}
 
 		[Fact]

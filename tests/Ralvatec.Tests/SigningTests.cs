@@ -17,7 +17,7 @@ namespace com.ralvatec.Tests
 		[Fact]
 		public void BuyDiffluence_BuyRequest_SignsEveryFieldWithNeedResponse()
 		{
-			Assert.Equal(Prod + "?p0_Cmd=Buy&p1_MerId=10001126856&p2_Order=ORD001&p3_Amt=0.01&p4_Cur=CNY&p5_Pid=手机"
+			Assert.Equal(Prod + "?p0_Cmd=Buy&p1_MerId=10001126856&p2_Order=ORD001&p3_Amt=0.01&p4_Cur=CNY&p5_Pid=%ca%d6%bb%fa"
 				+ "&p6_Url=http%3a%2f%2fshop.example%2fcallback&p7_MP=mp&p8_FrpId=&p9_TelNum=13800000000&pa_Details=details"
 				+ "&pb_OrderType=1&pc_AutoSplit=0&pr_NeedResponse=1&hmac=c1f2309b2b1ec77a7b86d5c42ca61a72",
 				BuyDiffluence.CreateUrl(MerId, Key, "ORD001", "0.01", "CNY", "手机", Callback, "mp", "", "13800000000", "details", "1", "0"));
@@ -36,12 +36,16 @@ namespace com.ralvatec.Tests
 			Assert.Equal("0.10", fields["ph_SrcFee"]);
 			Assert.Equal("0.20", fields["ph_TgtFee"]);
 			Assert.Equal("3ad9da7a7dbaac7e23c328a2667bdb38", fields["hmac"]);
+
+			form = BuyDiffluence.CreateForm(MerId, Key, "ORD001", "0.01", "CNY", "it's <b>", Callback, "mp", "", "", "say \"hi\"", "1", "0", "buy'1");
+			Assert.StartsWith("<form name='buy&#39;1' ", form);
+			Assert.Equal(new[] { "it's <b>", "say \"hi\"" }, new[] { Forms.Fields(form)["p5_Pid"], Forms.Fields(form)["pa_Details"] });
 		}
 
 		[Fact]
 		public void QaBuyDiffluence_BuyRequest_SignsEveryFieldWithoutNeedResponse()
 		{
-			Assert.Equal(Qa + "?p0_Cmd=Buy&p1_MerId=10001126856&p2_Order=ORD001&p3_Amt=0.01&p4_Cur=CNY&p5_Pid=手机"
+			Assert.Equal(Qa + "?p0_Cmd=Buy&p1_MerId=10001126856&p2_Order=ORD001&p3_Amt=0.01&p4_Cur=CNY&p5_Pid=%ca%d6%bb%fa"
 				+ "&p6_Url=http%3a%2f%2fshop.example%2fcallback&p7_MP=mp&p8_FrpId=&p9_TelNum=13800000000&pa_Details=details"
 				+ "&pb_OrderType=1&pc_AutoSplit=0&hmac=e42a64c14f1b6989c7b586b3a1bc9e23",
 				QaBuyDiffluence.CreateUrl(MerId, Key, "ORD001", "0.01", "CNY", "手机", Callback, "mp", "", "13800000000", "details", "1", "0"));
@@ -57,6 +61,7 @@ namespace com.ralvatec.Tests
 			fields = Forms.Fields(QaBuyDiffluence.CreateForm(MerId, Key, "ORD001", "0.01", "CNY", "手机", Callback, "mp", "", "13800000000", "details", "1", "0", "0.10", "0.20", "buy"));
 			Assert.Equal("0.20", fields["ph_TgtFee"]);
 			Assert.Equal("14656d2ea0cd6ea3be26ce6da6681199", fields["hmac"]);
+			Assert.Equal("it's", Forms.Fields(QaBuyDiffluence.CreateForm(MerId, Key, "ORD001", "0.01", "CNY", "it's", Callback, "mp", "", "", "", "1", "0", "buy"))["p5_Pid"]);
 		}
 
 		[Fact]
@@ -86,6 +91,9 @@ namespace com.ralvatec.Tests
 			Assert.Equal("http://qa.ralvatec.com/selfservice/indirectRegister.action", Forms.Action(form));
 			Assert.Equal(back, Forms.Fields(form)["p8_Url"]);
 			Assert.Equal(plain, Forms.Fields(form)["hmac"]);
+			Assert.Contains("&p2_RemoteLoginName=%c3%c5%b5%ea%2b1&", QaBuyDiffluence.IndirectRegisterUrl(MerId, Key, "门店+1", back, "0", "1"));
+			Assert.Equal("shop'01", Forms.Fields(BuyDiffluence.IndirectRegisterForm(MerId, Key, "shop'01", back, "0", "1", "reg"))["p2_RemoteLoginName"]);
+			Assert.Equal(back + "?a='1'", Forms.Fields(QaBuyDiffluence.IndirectRegisterForm(MerId, Key, "shop01", back + "?a='1'", "0", "1", "100", "reg"))["p8_Url"]);
 
 			const string callback = "49bb4c5bb4526ad34ce15297e0c52a30";
 			Assert.True(BuyDiffluence.VerifyCallbackIndirectRegister(MerId, Key, "IndirectRegister", "1", "shop01", "10012345678", callback));
@@ -103,6 +111,8 @@ namespace com.ralvatec.Tests
 			Assert.Equal("https://www.ralvatec.com/app-merchant-proxy/controller.action", Forms.Action(form));
 			Assert.Equal("shop01", Forms.Fields(form)["pe_TargetId"]);
 			Assert.Equal(hmac, Forms.Fields(form)["hmac"]);
+			Assert.EndsWith("&pe_TargetId=%c3%c5%b5%ea%2b1&hmac=9e41433524690d6ca7f725bece6a0ef2", BuyDiffluence.IndirectLoadUrl(MerId, Key, "LOAD1", "5.00", "", "门店+1"));
+			Assert.Equal("shop'01", Forms.Fields(QaBuyDiffluence.IndirectLoadFrom(MerId, Key, "LOAD1", "5.00", "", "shop'01", "load"))["pe_TargetId"]);
 		}
 
 		[Fact]
@@ -111,10 +121,13 @@ namespace com.ralvatec.Tests
 			string form = Ybt.CreateForm(MerId, Key, "YBT001", "100.00", "10.00", "CNY", "http://shop.example/ybt", "1", "BUS01", "分期",
 				"1", "month", "2026-12-01", "2027-11-30", "1.0", "r1", "r2", "ybt");
 			Dictionary<string, string> fields = Forms.Fields(form);
-			Assert.Equal("http://www.ralvatec.com/app-merchant-proxy/controller.action", Forms.Action(form));
+			Assert.Equal("https://www.ralvatec.com/app-merchant-proxy/controller.action", Forms.Action(form));
+			Assert.EndsWith("</form>", form);
 			Assert.Equal(18, fields.Count);
 			Assert.Equal("CustomMade", fields["p0_Cmd"]);
 			Assert.Equal("a822350ae835e6c27a8eae052690db95", fields["hmac"]);
+			Assert.Equal("Tom's", Forms.Fields(Ybt.CreateForm(MerId, Key, "YBT001", "100.00", "10.00", "CNY", "http://shop.example/ybt", "1", "BUS01", "Tom's",
+				"1", "month", "2026-12-01", "2027-11-30", "1.0", "r1", "r2", "ybt"))["pb_BusName"]);
 
 			Assert.True(Ybt.VerifyCallback(MerId, Key, "CustomMade", "1", "100.00", "10.00", "YBT001", "BUS01", "分期", "B1", "1", "month",
 				"2026-12-01", "2027-11-30", "ok", "r1", "r2", "2573f54764608d7b223896cfeed72d6c"));
@@ -133,10 +146,11 @@ namespace com.ralvatec.Tests
 		{
 			const string hmac = "82694c2acd8d00ae9644993894bb3060";
 			Assert.Equal("https://www.ralvatec.com/app-merchant-proxy/node?p0_Cmd=CreateYbtMobile&p1_MerId=10001126856&p2_Order=MOB001"
-				+ "&p8_Url=http://shop.example/mobile&hmac=" + hmac, YbtMobile.CreateUrl(MerId, Key, "MOB001", "http://shop.example/mobile"));
+				+ "&p8_Url=http%3a%2f%2fshop.example%2fmobile&hmac=" + hmac, YbtMobile.CreateUrl(MerId, Key, "MOB001", "http://shop.example/mobile"));
 			string form = YbtMobile.CreateForm(MerId, Key, "MOB001", "http://shop.example/mobile", "mobile");
 			Assert.Equal("https://www.ralvatec.com/app-merchant-proxy/node", Forms.Action(form));
 			Assert.Equal(hmac, Forms.Fields(form)["hmac"]);
+			Assert.Equal("http://shop.example/m?a='1'", Forms.Fields(YbtMobile.CreateForm(MerId, Key, "MOB001", "http://shop.example/m?a='1'", "mobile"))["p8_Url"]);
 
 			Assert.True(YbtMobile.VerifyCallback(MerId, Key, "CreateYbtMobileOrder", "1", "MOB001", "U1", "13800000000", "ok", "115599bcb6a23b7e3308251627118ec7"));
 			Assert.False(YbtMobile.VerifyCallback(MerId, Key, "CreateYbtMobileOrder", "1", "MOB001", "U1", "13900000000", "ok", "115599bcb6a23b7e3308251627118ec7"));

@@ -30,11 +30,11 @@ namespace com.ralvatec
 			String hmac = d.HmacSign(hmacSource, keyValue);
 
 			string result = "";
-			result += "<form name='" + formName + "' action='" + nodeAuthorizationURL + "' method='post'>";
+			result += "<form name='" + System.Web.HttpUtility.HtmlAttributeEncode(formName) + "' action='" + nodeAuthorizationURL + "' method='post'>";
 			result += "<input type='hidden' name='p0_Cmd' value='" + p0_Cmd + "'>";
-			result += "<input type='hidden' name='p1_MerId' value='" + merchantId + "'>";
-			result += "<input type='hidden' name='p2_Order' value='" + orderId + "'>";
-			result += "<input type='hidden' name='p8_Url' value='" + merchantCallbackURL + "'>";
+			result += "<input type='hidden' name='p1_MerId' value='" + System.Web.HttpUtility.HtmlAttributeEncode(merchantId) + "'>";
+			result += "<input type='hidden' name='p2_Order' value='" + System.Web.HttpUtility.HtmlAttributeEncode(orderId) + "'>";
+			result += "<input type='hidden' name='p8_Url' value='" + System.Web.HttpUtility.HtmlAttributeEncode(merchantCallbackURL) + "'>";
 			result += "<input type='hidden' name='hmac' value='" + hmac + "'>";
 			result += "</form>";
 
@@ -63,7 +63,7 @@ namespace com.ralvatec
             url += "?p0_Cmd=" + p0_Cmd;
             url += "&p1_MerId=" + merchantId;
             url += "&p2_Order=" + orderId;
-            url += "&p8_Url=" + merchantCallbackURL;
+            url += "&p8_Url=" + System.Web.HttpUtility.UrlEncode(merchantCallbackURL, System.Text.Encoding.GetEncoding("gb2312"));
             url += "&hmac=" + hmac;
 
             return url;

@@ -46,25 +46,26 @@ namespace com.ralvatec
 			String hmac = d.HmacSign(hmacSource, keyValue);
 
 			string result = "";
-			result += "<form name='" + formName + "' action='" + nodeAuthorizationURL + "' method='post'>";
+			result += "<form name='" + System.Web.HttpUtility.HtmlAttributeEncode(formName) + "' action='" + nodeAuthorizationURL + "' method='post'>";
 			result += "<input type='hidden' name='p0_Cmd' value='" + p0_Cmd + "'>";
-			result += "<input type='hidden' name='p1_MerId' value='" + merchantId + "'>";
-			result += "<input type='hidden' name='p2_Order' value='" + p2_Order + "'>";
-			result += "<input type='hidden' name='p3_Amt' value='" + p3_Amt + "'>";
-			result += "<input type='hidden' name='p3_ConAmt' value='" + p3_ConAmt + "'>";
-			result += "<input type='hidden' name='p4_Cur' value='" + p4_Cur + "'>";
-			result += "<input type='hidden' name='p8_Url' value='" + p8_Url + "'>";
-			result += "<input type='hidden' name='pa0_Mode' value='" + pa0_Mode + "'>";
-			result += "<input type='hidden' name='pb_BusNum' value='" + pb_BusNum + "'>";
-			result += "<input type='hidden' name='pb_BusName' value='" + pb_BusName + "'>";
-			result += "<input type='hidden' name='pc_Cycle' value='" + pc_Cycle + "'>";
-			result += "<input type='hidden' name='pn_Unit' value='" + pn_Unit + "'>";
-			result += "<input type='hidden' name='ps_StartTime' value='" + ps_StartTime + "'>";
-			result += "<input type='hidden' name='pt_StopTime' value='" + pt_StopTime + "'>";
-			result += "<input type='hidden' name='pv_Ver' value='" + pv_Ver + "'>";
-			result += "<input type='hidden' name='pr_Remark1' value='" + pr_Remark1 + "'>";
-			result += "<input type='hidden' name='pr_Remark2' value='" + pr_Remark2 + "'>";
+			result += "<input type='hidden' name='p1_MerId' value='" + System.Web.HttpUtility.HtmlAttributeEncode(merchantId) + "'>";
+			result += "<input type='hidden' name='p2_Order' value='" + System.Web.HttpUtility.HtmlAttributeEncode(p2_Order) + "'>";
+			result += "<input type='hidden' name='p3_Amt' value='" + System.Web.HttpUtility.HtmlAttributeEncode(p3_Amt) + "'>";
+			result += "<input type='hidden' name='p3_ConAmt' value='" + System.Web.HttpUtility.HtmlAttributeEncode(p3_ConAmt) + "'>";
+			result += "<input type='hidden' name='p4_Cur' value='" + System.Web.HttpUtility.HtmlAttributeEncode(p4_Cur) + "'>";
+			result += "<input type='hidden' name='p8_Url' value='" + System.Web.HttpUtility.HtmlAttributeEncode(p8_Url) + "'>";
+			result += "<input type='hidden' name='pa0_Mode' value='" + System.Web.HttpUtility.HtmlAttributeEncode(pa0_Mode) + "'>";
+			result += "<input type='hidden' name='pb_BusNum' value='" + System.Web.HttpUtility.HtmlAttributeEncode(pb_BusNum) + "'>";
+			result += "<input type='hidden' name='pb_BusName' value='" + System.Web.HttpUtility.HtmlAttributeEncode(pb_BusName) + "'>";
+			result += "<input type='hidden' name='pc_Cycle' value='" + System.Web.HttpUtility.HtmlAttributeEncode(pc_Cycle) + "'>";
+			result += "<input type='hidden' name='pn_Unit' value='" + System.Web.HttpUtility.HtmlAttributeEncode(pn_Unit) + "'>";
+			result += "<input type='hidden' name='ps_StartTime' value='" + System.Web.HttpUtility.HtmlAttributeEncode(ps_StartTime) + "'>";
+			result += "<input type='hidden' name='pt_StopTime' value='" + System.Web.HttpUtility.HtmlAttributeEncode(pt_StopTime) + "'>";
+			result += "<input type='hidden' name='pv_Ver' value='" + System.Web.HttpUtility.HtmlAttributeEncode(pv_Ver) + "'>";
+			result += "<input type='hidden' name='pr_Remark1' value='" + System.Web.HttpUtility.HtmlAttributeEncode(pr_Remark1) + "'>";
+			result += "<input type='hidden' name='pr_Remark2' value='" + System.Web.HttpUtility.HtmlAttributeEncode(pr_Remark2) + "'>";
 			result += "<input type='hidden' name='hmac' value='" + hmac + "'>";
+			result += "</form>";
 			return result;
 		}
 
@@ -95,8 +96,8 @@ namespace com.ralvatec
 				+ "&p1_MerId=" + merchantId
 				+ "&pb_BargainNum=" + bargainNum
 				+ "&pv_Ver=" + pv_Ver
-				+ "&pr_Remark1=" + pr_Remark1
-				+ "&pr_Remark2=" + pr_Remark2
+				+ "&pr_Remark1=" + System.Web.HttpUtility.UrlEncode(pr_Remark1, System.Text.Encoding.GetEncoding("gb2312"))
+				+ "&pr_Remark2=" + System.Web.HttpUtility.UrlEncode(pr_Remark2, System.Text.Encoding.GetEncoding("gb2312"))
 				+ "&hmac=" + hmac; 
 
 			String result = httpPost.SendRequest(nodeAuthorizationURL, str);
@@ -146,8 +147,8 @@ namespace com.ralvatec
 				+ "&p1_MerId=" + merchantId
 				+ "&pb_BargainNum=" + bargainNum
 				+ "&pv_Ver=" + pv_Ver
-				+ "&pr_Remark1=" + pr_Remark1
-				+ "&pr_Remark2=" + pr_Remark2
+				+ "&pr_Remark1=" + System.Web.HttpUtility.UrlEncode(pr_Remark1, System.Text.Encoding.GetEncoding("gb2312"))
+				+ "&pr_Remark2=" + System.Web.HttpUtility.UrlEncode(pr_Remark2, System.Text.Encoding.GetEncoding("gb2312"))
 				+ "&hmac=" + hmac; 
 
 			String result = httpPost.SendRequest(nodeAuthorizationURL, str);
@@ -302,7 +303,7 @@ namespace com.ralvatec
 			else
 				return false;
 		}
-		private static String nodeAuthorizationURL = "http://www.ralvatec.com/app-merchant-proxy/controller.action";
+		private static String nodeAuthorizationURL = "https://www.ralvatec.com/app-merchant-proxy/controller.action";
 	}
 	
 	public class YbtBargainStatusResult

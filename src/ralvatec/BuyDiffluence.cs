@@ -440,7 +440,7 @@ namespace com.ralvatec
 			string cmd="SvaTransfer";			
 
 			string fp="";
-			string shrio="";
+			string hmac="";
 			string param="";
 
 			Digest digestor=new Digest();
@@ -452,7 +452,7 @@ namespace com.ralvatec
 				+amount
 				+targetName
 				+sourceName;
-			shrio=digestor.HmacSign(fp,keyValue);
+			hmac=digestor.HmacSign(fp,keyValue);
 			
 			param="p0_Cmd="+cmd;
 			param=param+"&p1_MerId="+merchantId;
@@ -460,12 +460,12 @@ namespace com.ralvatec
 			param=param+"&p3_Amt="+amount;
 			param=param+"&p4_TargetName="+HttpUtility.UrlEncode(targetName,Encoding.GetEncoding("gb2312"));
 			param=param+"&p5_SourceName="+HttpUtility.UrlEncode(sourceName,Encoding.GetEncoding("gb2312"));
-			param=param+"&hmac="+shrio;
+			param=param+"&hmac="+hmac;
 
-			string HtmlStr=httpUtils.SendRequest("https://yws.ralvatec.com/invoke/command.action",param);
-			string rospCode=GetQueryString("r1_Code",HtmlStr);
+			string htmlStr=httpUtils.SendRequest("https://yws.ralvatec.com/invoke/command.action",param);
+			string returnCode=GetQueryString("r1_Code",htmlStr);
 			string args=param;
-			BuyDiffluenceSvaTransferResult result=new BuyDiffluenceSvaTransferResult(rospCode,args);
+			BuyDiffluenceSvaTransferResult result=new BuyDiffluenceSvaTransferResult(returnCode,args);
 			return result;
 		}
 		
@@ -476,7 +476,7 @@ namespace com.ralvatec
 			string cmd="RegistMerchant";
 			
 			string fp="";
-			string shrio="";
+			string hmac="";
 			string param="";
 
 			Digest digestor=new Digest();
@@ -491,7 +491,7 @@ namespace com.ralvatec
 				+email
 				+telphone
 				+mobilePhone;
-			shrio=digestor.HmacSign(fp,keyValue);
+			hmac=digestor.HmacSign(fp,keyValue);
 			
 			param="p0_Cmd="+cmd;
 			param=param+"&p1_MerId="+merchantId;
@@ -502,13 +502,13 @@ namespace com.ralvatec
 			param=param+"&p6_Email="+HttpUtility.UrlEncode(email,Encoding.GetEncoding("gb2312"));
 			param=param+"&p7_Telphone="+telphone;
 			param=param+"&p8_MobilePhone="+mobilePhone;
-			param=param+"&hmac="+shrio;
+			param=param+"&hmac="+hmac;
 			string htmlStr = httpUtils.SendRequest(BuyDiffluence.nodeAuthorizationURL,param);
-			string rospCode=GetQueryString("r1_Code",htmlStr);
-			string ropMerchantId=GetQueryString("r2_MerId",htmlStr);
+			string returnCode=GetQueryString("r1_Code",htmlStr);
+			string returnMerid=GetQueryString("r2_MerId",htmlStr);
 			string errormsg=GetQueryString("errorMsg",htmlStr);
 			string args=param;
-			BuyDiffluenceRegistMerchantResult result=new BuyDiffluenceRegistMerchantResult(rospCode,ropMerchantId,errormsg,args);
+			BuyDiffluenceRegistMerchantResult result=new BuyDiffluenceRegistMerchantResult(returnCode,returnMerid,errormsg,args);
 			return result;
 		}
 		
@@ -519,7 +519,7 @@ namespace com.ralvatec
 			string cmd="RegistMerchant";
 			
 			string fp="";
-			string shrio="";
+			string hmac="";
 			string param="";
 
 			Digest digestor=new Digest();
@@ -536,7 +536,7 @@ namespace com.ralvatec
 				+mobilePhone
 				+question
 				+answer;
-			shrio=digestor.HmacSign(fp,keyValue);
+			hmac=digestor.HmacSign(fp,keyValue);
 			
 			param="p0_Cmd="+cmd;
 			param=param+"&p1_MerId="+merchantId;
@@ -549,13 +549,13 @@ namespace com.ralvatec
 			param=param+"&p8_MobilePhone="+mobilePhone;
 			param=param+"&p9_Question="+HttpUtility.UrlEncode(question,Encoding.GetEncoding("gb2312"));
 			param=param+"&pa_Answer="+HttpUtility.UrlEncode(answer,Encoding.GetEncoding("gb2312"));
-			param=param+"&hmac="+shrio;
+			param=param+"&hmac="+hmac;
 			string htmlStr = httpUtils.SendRequest(BuyDiffluence.nodeAuthorizationURL,param);
-			string rospCode=GetQueryString("r1_Code",htmlStr);
-			string ropMerchantId=GetQueryString("r2_MerId",htmlStr);
+			string returnCode=GetQueryString("r1_Code",htmlStr);
+			string returnMerid=GetQueryString("r2_MerId",htmlStr);
 			string errormsg=GetQueryString("errorMsg",htmlStr);
 			string args=param;
-			BuyDiffluenceRegistMerchantResult result=new BuyDiffluenceRegistMerchantResult(rospCode,ropMerchantId,errormsg,args);
+			BuyDiffluenceRegistMerchantResult result=new BuyDiffluenceRegistMerchantResult(returnCode,returnMerid,errormsg,args);
 			return result;
 		}
 		
@@ -564,7 +564,7 @@ namespace com.ralvatec
 		{			
 			string cmd="RegistMerchant";
 			string fp="";
-			string shrio="";
+			string hmac="";
 			string param="";
 			Digest digestor=new Digest();
 			HttpUtils httpUtils = new HttpUtils();
@@ -581,7 +581,7 @@ namespace com.ralvatec
 				+answer
 				+secret
 				+minAmount;
-			shrio=digestor.HmacSign(fp,keyValue);
+			hmac=digestor.HmacSign(fp,keyValue);
 			param="p0_Cmd="+cmd;
 			param=param+"&p1_MerId="+merchantId;
 			param=param+"&p2_LoginName="+HttpUtility.UrlEncode(loginName,Encoding.GetEncoding("gb2312"));
@@ -595,13 +595,13 @@ namespace com.ralvatec
 			param=param+"&pa_Answer="+HttpUtility.UrlEncode(answer,Encoding.GetEncoding("gb2312"));
 			param=param+"&pb_Secret="+secret;
 			param=param+"&pc_MinAmount="+minAmount;
-			param=param+"&hmac="+shrio;
+			param=param+"&hmac="+hmac;
 			string htmlStr = httpUtils.SendRequest(BuyDiffluence.nodeAuthorizationURL,param);
-			string rospCode=GetQueryString("r1_Code",htmlStr);
-			string ropMerchantId=GetQueryString("r2_MerId",htmlStr);
+			string returnCode=GetQueryString("r1_Code",htmlStr);
+			string returnMerid=GetQueryString("r2_MerId",htmlStr);
 			string errormsg=GetQueryString("errorMsg",htmlStr);
 			string args=param;
-			BuyDiffluenceRegistMerchantResult result=new BuyDiffluenceRegistMerchantResult(rospCode,ropMerchantId,errormsg,args);
+			BuyDiffluenceRegistMerchantResult result=new BuyDiffluenceRegistMerchantResult(returnCode,returnMerid,errormsg,args);
 			return result;
 		}
 		
@@ -611,27 +611,27 @@ namespace com.ralvatec
 		{			
 			string cmd="SetMinAmount";
 			string fp="";
-			string shrio="";
+			string hmac="";
 			string param="";
 
 			Digest digestor=new Digest();
 			HttpUtils httpUtils = new HttpUtils();
 
 			fp=fp+cmd+merchantId+loginName+minAmount;
-			shrio=digestor.HmacSign(fp,keyValue);
+			hmac=digestor.HmacSign(fp,keyValue);
 
 			param="p0_Cmd="+cmd;
 			param=param+"&p1_MerId="+merchantId;
 			param=param+"&p2_LoginName="+HttpUtility.UrlEncode(loginName,Encoding.GetEncoding("gb2312"));
 			param=param+"&pc_MinAmount="+minAmount;
-			param=param+"&hmac="+shrio;
+			param=param+"&hmac="+hmac;
 
 			string htmlStr = httpUtils.SendRequest(BuyDiffluence.nodeAuthorizationURL,param);
-			string ropcmd=GetQueryString("r0_Cmd",htmlStr);
-			string rospCode=GetQueryString("r1_Code",htmlStr);
+			string returnCmd=GetQueryString("r0_Cmd",htmlStr);
+			string returnCode=GetQueryString("r1_Code",htmlStr);
 			string errormsg=GetQueryString("errorMsg",htmlStr);
 			string args=param;
-			BuyDiffluenceSetMinAmountResult result=new BuyDiffluenceSetMinAmountResult(ropcmd,rospCode,errormsg,args);
+			BuyDiffluenceSetMinAmountResult result=new BuyDiffluenceSetMinAmountResult(returnCmd,returnCode,errormsg,args);
 			return result;
 		}
 		
@@ -641,7 +641,7 @@ namespace com.ralvatec
 		{			
 			string cmd="QueryBalance";			
 			string fp="";
-			string shrio="";
+			string hmac="";
 			string param="";
 
 			Digest digestor=new Digest();
@@ -650,18 +650,18 @@ namespace com.ralvatec
 			fp=fp+cmd
 				+merchantId
 				+targetId;
-			shrio=digestor.HmacSign(fp,keyValue);
+			hmac=digestor.HmacSign(fp,keyValue);
 
 			param="p0_Cmd="+cmd;
 			param=param+"&p1_MerId="+merchantId;
 			param=param+"&p2_TargetId="+HttpUtility.UrlEncode(targetId,Encoding.GetEncoding("gb2312"));
-			param=param+"&hmac="+shrio;
+			param=param+"&hmac="+hmac;
 			string htmlStr = httpUtils.SendRequest(BuyDiffluence.nodeAuthorizationURL,param);
-			string rospCode=GetQueryString("r1_Code",htmlStr);
-			string rosBlance=GetQueryString("r2_Blance",htmlStr);
-			string rosFrozen=GetQueryString("r3_Frozen",htmlStr);
+			string returnCode=GetQueryString("r1_Code",htmlStr);
+			string returnBlance=GetQueryString("r2_Blance",htmlStr);
+			string returnFrozen=GetQueryString("r3_Frozen",htmlStr);
 			string args=param;
-			BuyDiffluenceQueryBalanceResult result=new BuyDiffluenceQueryBalanceResult(rospCode,rosBlance,rosFrozen,args);
+			BuyDiffluenceQueryBalanceResult result=new BuyDiffluenceQueryBalanceResult(returnCode,returnBlance,returnFrozen,args);
 			return result;
 		}
 		
@@ -671,24 +671,24 @@ namespace com.ralvatec
 		{			
 			string cmd="PaymentConfirm";
 			string fp="";
-			string shrio="";
+			string hmac="";
 			string param="";
 
 			Digest digestor=new Digest();
 			HttpUtils httpUtils = new HttpUtils();
 
 			fp=fp+cmd+merchantId+trxId;
-			shrio=digestor.HmacSign(fp,keyValue);
+			hmac=digestor.HmacSign(fp,keyValue);
 
 			param="p0_Cmd="+cmd;
 			param=param+"&p1_MerId="+merchantId;
 			param=param+"&p2_TrxId="+trxId;
-			param=param+"&hmac="+shrio;
+			param=param+"&hmac="+hmac;
 
 			string htmlStr = httpUtils.SendRequest(BuyDiffluence.nodeAuthorizationURL,param);
-			string rospCode=GetQueryString("r1_Code",htmlStr);
+			string returnCode=GetQueryString("r1_Code",htmlStr);
 			string args=param;
-			BuyDiffluencePaymentConfirmResult result=new BuyDiffluencePaymentConfirmResult(rospCode,args);
+			BuyDiffluencePaymentConfirmResult result=new BuyDiffluencePaymentConfirmResult(returnCode,args);
 			return result;
 		}
 		
@@ -698,7 +698,7 @@ namespace com.ralvatec
 		{			
 			string cmd="Refund";			
 			string fp="";
-			string shrio="";
+			string hmac="";
 			string param="";
 
 			Digest digestor=new Digest();
@@ -710,19 +710,19 @@ namespace com.ralvatec
 				+desc
 				+details
 				+amount;
-			shrio=digestor.HmacSign(fp,keyValue);
+			hmac=digestor.HmacSign(fp,keyValue);
 			param=param+"p0_Cmd="+cmd;
 			param=param+"&p1_MerId="+merchantId;
 			param=param+"&p2_TrxId="+trxId;
 			param=param+"&p3_Desc="+HttpUtility.UrlEncode(desc,Encoding.GetEncoding("gb2312"));
 			param=param+"&p4_Details="+HttpUtility.UrlEncode(details,Encoding.GetEncoding("gb2312"));
 			param=param+"&p5_Amt="+amount;
-			param=param+"&hmac="+shrio;
+			param=param+"&hmac="+hmac;
 			string htmlStr = httpUtils.SendRequest(BuyDiffluence.nodeAuthorizationURL,param);
-			string rospCode=GetQueryString("r1_Code",htmlStr);
-			string rosErrorMsg=GetQueryString("errorMsg",htmlStr);
+			string returnCode=GetQueryString("r1_Code",htmlStr);
+			string returnErrorMsg=GetQueryString("errorMsg",htmlStr);
 			string args=param;
-			BuyDiffluenceRefundResult result=new BuyDiffluenceRefundResult(rospCode,rosErrorMsg,args);
+			BuyDiffluenceRefundResult result=new BuyDiffluenceRefundResult(returnCode,returnErrorMsg,args);
 			return result;
 		}
 
@@ -732,7 +732,7 @@ namespace com.ralvatec
 		{			
 			string cmd="RefundExt";			
 			string fp="";
-			string shrio="";
+			string hmac="";
 			string param="";
 
 			Digest digestor=new Digest();
@@ -744,19 +744,19 @@ namespace com.ralvatec
 				+desc
 				+details
 				+amount;
-			shrio=digestor.HmacSign(fp,keyValue);
+			hmac=digestor.HmacSign(fp,keyValue);
 			param=param+"p0_Cmd="+cmd;
 			param=param+"&p1_MerId="+merchantId;
 			param=param+"&p2_TrxId="+trxId;
 			param=param+"&p3_Desc="+HttpUtility.UrlEncode(desc,Encoding.GetEncoding("gb2312"));
 			param=param+"&p4_Details="+HttpUtility.UrlEncode(details,Encoding.GetEncoding("gb2312"));
 			param=param+"&p5_Amt="+amount;
-			param=param+"&hmac="+shrio;
+			param=param+"&hmac="+hmac;
 			string htmlStr = httpUtils.SendRequest(BuyDiffluence.nodeAuthorizationURL,param);
-			string rospCode=GetQueryString("r1_Code",htmlStr);
-			string rosErrorMsg=GetQueryString("errorMsg",htmlStr);
+			string returnCode=GetQueryString("r1_Code",htmlStr);
+			string returnErrorMsg=GetQueryString("errorMsg",htmlStr);
 			string args=param;
-			BuyDiffluenceRefundResult result=new BuyDiffluenceRefundResult(rospCode,rosErrorMsg,args);
+			BuyDiffluenceRefundResult result=new BuyDiffluenceRefundResult(returnCode,returnErrorMsg,args);
 			return result;
 		}
 		
@@ -765,7 +765,7 @@ namespace com.ralvatec
 		{			
 			string cmd="QueryOrder";			
 			string fp="";
-			string shrio="";
+			string hmac="";
 			string param="";
 
 			Digest digestor=new Digest();
@@ -775,35 +775,35 @@ namespace com.ralvatec
 				+merchantId
 				+orderId
 				+trxId;
-			shrio=digestor.HmacSign(fp,keyValue);
+			hmac=digestor.HmacSign(fp,keyValue);
 			param=param+"p0_Cmd="+cmd;
 			param=param+"&p1_MerId="+merchantId;
 			param=param+"&p2_Order="+orderId;
 			param=param+"&p2_TrxId="+trxId;
-			param=param+"&hmac="+shrio;
+			param=param+"&hmac="+hmac;
 			string htmlStr =httpUtils.SendRequest(BuyDiffluence.nodeAuthorizationURL,param);
-			string rospCode=GetQueryString("r1_Code",htmlStr);
-			string rosPgTrxId=GetQueryString("r2_TrxId",htmlStr);
-			string rosAmt=GetQueryString("r3_Amt",htmlStr);
-			string rosCur=GetQueryString("r4_Cur",htmlStr);
-			string rosPid=GetQueryString("r5_Pid",htmlStr);
-			string rosPgOrderId=GetQueryString("r6_Order",htmlStr);
-			string rosPgDetails=GetQueryString("r7_Details",htmlStr);
-			string rosMp=GetQueryString("r8_MP",htmlStr);
-			string rosRefCount=GetQueryString("r9_refCount",htmlStr);
-			string rosRefAmount=GetQueryString("ra_refAmount",htmlStr);
+			string returnCode=GetQueryString("r1_Code",htmlStr);
+			string returnTrxId=GetQueryString("r2_TrxId",htmlStr);
+			string returnAmt=GetQueryString("r3_Amt",htmlStr);
+			string returnCur=GetQueryString("r4_Cur",htmlStr);
+			string returnPid=GetQueryString("r5_Pid",htmlStr);
+			string returnOrder=GetQueryString("r6_Order",htmlStr);
+			string returnDetails=GetQueryString("r7_Details",htmlStr);
+			string returnMP=GetQueryString("r8_MP",htmlStr);
+			string returnRefCount=GetQueryString("r9_refCount",htmlStr);
+			string returnRefAmount=GetQueryString("ra_refAmount",htmlStr);
 			string args=param;
 			BuyDiffluenceQueryOrderResult result=new BuyDiffluenceQueryOrderResult(
-				rospCode,
-				rosPgTrxId,
-				rosAmt,
-				rosCur,
-				rosPid,
-				rosPgOrderId,
-				rosPgDetails,
-				rosMp,
-				rosRefCount,
-				rosRefAmount,
+				returnCode,
+				returnTrxId,
+				returnAmt,
+				returnCur,
+				returnPid,
+				returnOrder,
+				returnDetails,
+				returnMP,
+				returnRefCount,
+				returnRefAmount,
 				args);
 			return result;
 		}

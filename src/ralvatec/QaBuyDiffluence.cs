@@ -27,21 +27,21 @@ namespace com.ralvatec
 			string cmd = "Buy" ;
 			Digest dg = new Digest () ;
 			
-			String areaHmacString = "";
-			areaHmacString += cmd;
-			areaHmacString += merchantId;
-			areaHmacString += orderId;
-			areaHmacString += amount;
-			areaHmacString += cur;
-			areaHmacString += pid;
-			areaHmacString += callbackUrl;
-			areaHmacString += mp;
-			areaHmacString += frpId;
-			areaHmacString += telNum;
-			areaHmacString += details;
-			areaHmacString += orderType;
-			areaHmacString += autoSplit;
-			String hmacSafe = dg.HmacSign (areaHmacString, keyValue);
+			String hmacString = "";
+			hmacString += cmd;
+			hmacString += merchantId;
+			hmacString += orderId;
+			hmacString += amount;
+			hmacString += cur;
+			hmacString += pid;
+			hmacString += callbackUrl;
+			hmacString += mp;
+			hmacString += frpId;
+			hmacString += telNum;
+			hmacString += details;
+			hmacString += orderType;
+			hmacString += autoSplit;
+			String hmac = dg.HmacSign (hmacString, keyValue);
 			
 			String str = "";
 			str = str + "<form name='" + System.Web.HttpUtility.HtmlAttributeEncode (formName) + "' action='" + nodeAuthorizationURL + "' method='post'>";
@@ -58,7 +58,7 @@ namespace com.ralvatec
 			str = str + "<input type='hidden' name='pa_Details' value='" + System.Web.HttpUtility.HtmlAttributeEncode (details) + "'>";
 			str = str + "<input type='hidden' name='pb_OrderType' value='" + System.Web.HttpUtility.HtmlAttributeEncode (orderType) + "'>";
 			str = str + "<input type='hidden' name='pc_AutoSplit' value='" + System.Web.HttpUtility.HtmlAttributeEncode (autoSplit) + "'>";
-			str = str + "<input type='hidden' name='hmac' value='" + hmacSafe + "'>";
+			str = str + "<input type='hidden' name='hmac' value='" + hmac + "'>";
 			str += "</form>";
 			return str;
 		}	
@@ -83,23 +83,23 @@ namespace com.ralvatec
 			string cmd = "Buy" ;
 			Digest dg = new Digest () ;
 			
-			String areaHmacString = "";
-			areaHmacString += cmd;
-			areaHmacString += merchantId;
-			areaHmacString += orderId;
-			areaHmacString += amount;
-			areaHmacString += cur;
-			areaHmacString += pid;
-			areaHmacString += callbackUrl;
-			areaHmacString += mp;
-			areaHmacString += frpId;
-			areaHmacString += telNum;
-			areaHmacString += details;
-			areaHmacString += orderType;
-			areaHmacString += autoSplit;
-			areaHmacString += srcFee;
-			areaHmacString += tgtFee;
-			String hmacSafe = dg.HmacSign (areaHmacString, keyValue);
+			String hmacString = "";
+			hmacString += cmd;
+			hmacString += merchantId;
+			hmacString += orderId;
+			hmacString += amount;
+			hmacString += cur;
+			hmacString += pid;
+			hmacString += callbackUrl;
+			hmacString += mp;
+			hmacString += frpId;
+			hmacString += telNum;
+			hmacString += details;
+			hmacString += orderType;
+			hmacString += autoSplit;
+			hmacString += srcFee;
+			hmacString += tgtFee;
+			String hmac = dg.HmacSign (hmacString, keyValue);
 			
 			String str = "";
 			str = str + "<form name='" + System.Web.HttpUtility.HtmlAttributeEncode (formName) + "' action='" + nodeAuthorizationURL + "' method='post'>";
@@ -118,7 +118,7 @@ namespace com.ralvatec
 			str = str + "<input type='hidden' name='pc_AutoSplit' value='" + System.Web.HttpUtility.HtmlAttributeEncode (autoSplit) + "'>";
 			str = str + "<input type='hidden' name='ph_SrcFee' value='" + System.Web.HttpUtility.HtmlAttributeEncode (srcFee) + "'>";
 			str = str + "<input type='hidden' name='ph_TgtFee' value='" + System.Web.HttpUtility.HtmlAttributeEncode (tgtFee) + "'>";
-			str = str + "<input type='hidden' name='hmac' value='" + hmacSafe + "'>";
+			str = str + "<input type='hidden' name='hmac' value='" + hmac + "'>";
 			str += "</form>";
 			return str;
 		}	
@@ -140,21 +140,21 @@ namespace com.ralvatec
 			string cmd = "Buy" ;
 			Digest dg = new Digest () ;
 
-			String areaHmacString = "";
-			areaHmacString += cmd;
-			areaHmacString += merchantId;
-			areaHmacString += orderId;
-			areaHmacString += amount;
-			areaHmacString += cur;
-			areaHmacString += pid;
-			areaHmacString += callbackUrl;
-			areaHmacString += mp;
-			areaHmacString += frpId;
-			areaHmacString += telNum;
-			areaHmacString += details;
-			areaHmacString += orderType;
-			areaHmacString += autoSplit;
-			String hmacSafe = dg.HmacSign (areaHmacString, keyValue);
+			String hmacString = "";
+			hmacString += cmd;
+			hmacString += merchantId;
+			hmacString += orderId;
+			hmacString += amount;
+			hmacString += cur;
+			hmacString += pid;
+			hmacString += callbackUrl;
+			hmacString += mp;
+			hmacString += frpId;
+			hmacString += telNum;
+			hmacString += details;
+			hmacString += orderType;
+			hmacString += autoSplit;
+			String hmac = dg.HmacSign (hmacString, keyValue);
 			
 			String str = nodeAuthorizationURL;
 			str = str + "?p0_Cmd=" + cmd;
@@ -170,7 +170,7 @@ namespace com.ralvatec
 			str = str + "&pa_Details=" + System.Web.HttpUtility.UrlEncode (details, System.Text.Encoding.GetEncoding("gb2312"));
 			str = str + "&pb_OrderType=" + orderType;
 			str = str + "&pc_AutoSplit=" + autoSplit;
-			str = str + "&hmac=" + hmacSafe;
+			str = str + "&hmac=" + hmac;
 			return str;
 
 		}
@@ -194,23 +194,23 @@ namespace com.ralvatec
 			string cmd = "Buy" ;
 			Digest dg = new Digest () ;
 
-			String areaHmacString = "";
-			areaHmacString += cmd;
-			areaHmacString += merchantId;
-			areaHmacString += orderId;
-			areaHmacString += amount;
-			areaHmacString += cur;
-			areaHmacString += pid;
-			areaHmacString += callbackUrl;
-			areaHmacString += mp;
-			areaHmacString += frpId;
-			areaHmacString += telNum;
-			areaHmacString += details;
-			areaHmacString += orderType;
-			areaHmacString += autoSplit;
-			areaHmacString += srcFee;
-			areaHmacString += tgtFee;
-			String hmacSafe = dg.HmacSign (areaHmacString, keyValue);
+			String hmacString = "";
+			hmacString += cmd;
+			hmacString += merchantId;
+			hmacString += orderId;
+			hmacString += amount;
+			hmacString += cur;
+			hmacString += pid;
+			hmacString += callbackUrl;
+			hmacString += mp;
+			hmacString += frpId;
+			hmacString += telNum;
+			hmacString += details;
+			hmacString += orderType;
+			hmacString += autoSplit;
+			hmacString += srcFee;
+			hmacString += tgtFee;
+			String hmac = dg.HmacSign (hmacString, keyValue);
 			
 			String str = nodeAuthorizationURL;
 			str = str + "?p0_Cmd=" + cmd;
@@ -228,7 +228,7 @@ namespace com.ralvatec
 			str = str + "&pc_AutoSplit=" + autoSplit;
 			str = str + "&ph_SrcFee=" + srcFee;
 			str = str + "&ph_TgtFee=" + tgtFee;
-			str = str + "&hmac=" + hmacSafe;
+			str = str + "&hmac=" + hmac;
 			return str;
 
 		}
@@ -250,22 +250,22 @@ namespace com.ralvatec
 		{
 			Digest dg = new Digest () ;
 			
-			String areaHmacString = "";
-			areaHmacString += merchantId;
-			areaHmacString += cmd;
-			areaHmacString += code;
-			areaHmacString += trxId;
-			areaHmacString += amount;
-			areaHmacString += cur;
-			areaHmacString += pId;
-			areaHmacString += orderId;
-			areaHmacString += mp;
-			areaHmacString += bType;
-			areaHmacString += details;
-			areaHmacString += splitStatus;
-			String hmacSafe = dg.HmacSign (areaHmacString, keyValue);
+			String hmacString = "";
+			hmacString += merchantId;
+			hmacString += cmd;
+			hmacString += code;
+			hmacString += trxId;
+			hmacString += amount;
+			hmacString += cur;
+			hmacString += pId;
+			hmacString += orderId;
+			hmacString += mp;
+			hmacString += bType;
+			hmacString += details;
+			hmacString += splitStatus;
+			String newHmac = dg.HmacSign (hmacString, keyValue);
 			
-			if (hmac == hmacSafe )
+			if (hmac == newHmac )
 				return true;
 			else
 				return false;
@@ -281,14 +281,14 @@ namespace com.ralvatec
 			string cmd = "IndirectRegister" ;
 			Digest dg = new Digest () ;
 
-			String areaHmacString = "";
-			areaHmacString += cmd;
-			areaHmacString += merchantId;
-			areaHmacString += remoteLoginName;
-			areaHmacString += backUrl;
-			areaHmacString += isRegistered;
-			areaHmacString += isYBT;
-			String hmacSafe = dg.HmacSign (areaHmacString, keyValue);
+			String hmacString = "";
+			hmacString += cmd;
+			hmacString += merchantId;
+			hmacString += remoteLoginName;
+			hmacString += backUrl;
+			hmacString += isRegistered;
+			hmacString += isYBT;
+			String hmac = dg.HmacSign (hmacString, keyValue);
 		
 			String str = "https://www.ralvatec.com/selfservice/indirectRegister.action";
 			str = str + "?p0_Cmd=" + cmd;
@@ -297,7 +297,7 @@ namespace com.ralvatec
 			str = str + "&p8_Url=" + System.Web.HttpUtility.UrlEncode (backUrl, System.Text.Encoding.GetEncoding("gb2312"));
 			str = str + "&pa0_Mode=" + isRegistered;
 			str = str + "&pa1_Mode=" + isYBT;
-			str = str + "&hmac=" + hmacSafe;
+			str = str + "&hmac=" + hmac;
 			return str;
 		}
 		public static String IndirectRegisterUrl(	String merchantId, 
@@ -311,15 +311,15 @@ namespace com.ralvatec
 			string cmd = "IndirectRegister" ;
 			Digest dg = new Digest () ;
 
-			String areaHmacString = "";
-			areaHmacString += cmd;
-			areaHmacString += merchantId;
-			areaHmacString += remoteLoginName;
-			areaHmacString += backUrl;
-			areaHmacString += isRegistered;
-			areaHmacString += isYBT;
-			areaHmacString += minAmount;
-			String hmacSafe = dg.HmacSign (areaHmacString, keyValue);
+			String hmacString = "";
+			hmacString += cmd;
+			hmacString += merchantId;
+			hmacString += remoteLoginName;
+			hmacString += backUrl;
+			hmacString += isRegistered;
+			hmacString += isYBT;
+			hmacString += minAmount;
+			String hmac = dg.HmacSign (hmacString, keyValue);
 		
 			String str = "https://www.ralvatec.com/selfservice/indirectRegister.action";
 			str = str + "?p0_Cmd=" + cmd;
@@ -329,7 +329,7 @@ namespace com.ralvatec
 			str = str + "&pa0_Mode=" + isRegistered;
 			str = str + "&pa1_Mode=" + isYBT;
 			str = str + "&pc_MinAmount=" + minAmount;
-			str = str + "&hmac=" + hmacSafe;
+			str = str + "&hmac=" + hmac;
 			return str;
 		}
 		public static String IndirectRegisterForm(	String merchantId, 
@@ -343,14 +343,14 @@ namespace com.ralvatec
 			string cmd = "IndirectRegister" ;
 			Digest dg = new Digest () ;
 
-			String areaHmacString = "";
-			areaHmacString += cmd;
-			areaHmacString += merchantId;
-			areaHmacString += remoteLoginName;
-			areaHmacString += backUrl;
-			areaHmacString += isRegistered;
-			areaHmacString += isYBT;
-			String hmacSafe = dg.HmacSign (areaHmacString, keyValue);
+			String hmacString = "";
+			hmacString += cmd;
+			hmacString += merchantId;
+			hmacString += remoteLoginName;
+			hmacString += backUrl;
+			hmacString += isRegistered;
+			hmacString += isYBT;
+			String hmac = dg.HmacSign (hmacString, keyValue);
 
 			String str = "";
 			str = str + "<form name='" + System.Web.HttpUtility.HtmlAttributeEncode (formName) + "' action='http://qa.ralvatec.com/selfservice/indirectRegister.action' method='post'>";
@@ -360,7 +360,7 @@ namespace com.ralvatec
 			str = str + "<input type='hidden' name='p8_Url' value='" + System.Web.HttpUtility.HtmlAttributeEncode (backUrl) + "'>";
 			str = str + "<input type='hidden' name='pa0_Mode' value='" + System.Web.HttpUtility.HtmlAttributeEncode (isRegistered) + "'>";
 			str = str + "<input type='hidden' name='pa1_Mode' value='" + System.Web.HttpUtility.HtmlAttributeEncode (isYBT) + "'>";
-			str = str + "<input type='hidden' name='hmac' value='" + hmacSafe + "'>";
+			str = str + "<input type='hidden' name='hmac' value='" + hmac + "'>";
 			str += "</form>";
 
 			return str;
@@ -377,15 +377,15 @@ namespace com.ralvatec
 			string cmd = "IndirectRegister" ;
 			Digest dg = new Digest () ;
 
-			String areaHmacString = "";
-			areaHmacString += cmd;
-			areaHmacString += merchantId;
-			areaHmacString += remoteLoginName;
-			areaHmacString += backUrl;
-			areaHmacString += isRegistered;
-			areaHmacString += isYBT;
-			areaHmacString += minAmount;
-			String hmacSafe = dg.HmacSign (areaHmacString, keyValue);
+			String hmacString = "";
+			hmacString += cmd;
+			hmacString += merchantId;
+			hmacString += remoteLoginName;
+			hmacString += backUrl;
+			hmacString += isRegistered;
+			hmacString += isYBT;
+			hmacString += minAmount;
+			String hmac = dg.HmacSign (hmacString, keyValue);
 
 			String str = "";
 			str = str + "<form name='" + System.Web.HttpUtility.HtmlAttributeEncode (formName) + "' action='http://qa.ralvatec.com/selfservice/indirectRegister.action' method='post'>";
@@ -396,7 +396,7 @@ namespace com.ralvatec
 			str = str + "<input type='hidden' name='pa0_Mode' value='" + System.Web.HttpUtility.HtmlAttributeEncode (isRegistered) + "'>";
 			str = str + "<input type='hidden' name='pa1_Mode' value='" + System.Web.HttpUtility.HtmlAttributeEncode (isYBT) + "'>";
 			str = str + "<input type='hidden' name='pc_MinAmount' value='" + System.Web.HttpUtility.HtmlAttributeEncode (minAmount) + "'>";
-			str = str + "<input type='hidden' name='hmac' value='" + hmacSafe + "'>";
+			str = str + "<input type='hidden' name='hmac' value='" + hmac + "'>";
 			str += "</form>";
 
 			return str;
@@ -411,15 +411,15 @@ namespace com.ralvatec
 		{
 			Digest dg = new Digest () ;
 			
-			String areaHmacString = "";
-			areaHmacString += merchantId;
-			areaHmacString += cmd;
-			areaHmacString += code;
-			areaHmacString += agentUserName;
-			areaHmacString += agentCustomerNumber;
-			String hmacSafe = dg.HmacSign (areaHmacString, keyValue);
+			String hmacString = "";
+			hmacString += merchantId;
+			hmacString += cmd;
+			hmacString += code;
+			hmacString += agentUserName;
+			hmacString += agentCustomerNumber;
+			String newHmac = dg.HmacSign (hmacString, keyValue);
 			
-			if (hmac == hmacSafe )
+			if (hmac == newHmac )
 				return true;
 			else
 				return false;
@@ -435,14 +435,14 @@ namespace com.ralvatec
 			string cmd = "IndirectLoad" ;
 			Digest dg = new Digest () ;
 
-			String areaHmacString = "";
-			areaHmacString += cmd;
-			areaHmacString += merchantId;
-			areaHmacString += orderId;
-			areaHmacString += amount;
-			areaHmacString += frpId;
-			areaHmacString += targetId;
-			String hmacSafe = dg.HmacSign (areaHmacString, keyValue);
+			String hmacString = "";
+			hmacString += cmd;
+			hmacString += merchantId;
+			hmacString += orderId;
+			hmacString += amount;
+			hmacString += frpId;
+			hmacString += targetId;
+			String hmac = dg.HmacSign (hmacString, keyValue);
 		
 			String str = "https://www.ralvatec.com/app-merchant-proxy/controller.action";
 			str = str + "?p0_Cmd=" + cmd;
@@ -451,7 +451,7 @@ namespace com.ralvatec
 			str = str + "&p3_Amt=" + amount;
 			str = str + "&pd_FrpId=" + frpId;
 			str = str + "&pe_TargetId=" + System.Web.HttpUtility.UrlEncode (targetId, System.Text.Encoding.GetEncoding("gb2312"));
-			str = str + "&hmac=" + hmacSafe;
+			str = str + "&hmac=" + hmac;
 			return str;
 		}
 		public static String IndirectLoadFrom(	String merchantId, 
@@ -465,14 +465,14 @@ namespace com.ralvatec
 			string cmd = "IndirectLoad" ;
 			Digest dg = new Digest () ;
 
-			String areaHmacString = "";
-			areaHmacString += cmd;
-			areaHmacString += merchantId;
-			areaHmacString += orderId;
-			areaHmacString += amount;
-			areaHmacString += frpId;
-			areaHmacString += targetId;
-			String hmacSafe = dg.HmacSign (areaHmacString, keyValue);
+			String hmacString = "";
+			hmacString += cmd;
+			hmacString += merchantId;
+			hmacString += orderId;
+			hmacString += amount;
+			hmacString += frpId;
+			hmacString += targetId;
+			String hmac = dg.HmacSign (hmacString, keyValue);
 		
 			String str = "";
 			str = str + "<form name='" + System.Web.HttpUtility.HtmlAttributeEncode (formName) + "' action='https://www.ralvatec.com/app-merchant-proxy/controller.action' method='post'>";
@@ -482,7 +482,7 @@ namespace com.ralvatec
 			str = str + "<input type='hidden' name='p3_Amt' value='" + System.Web.HttpUtility.HtmlAttributeEncode (amount) + "'>";
 			str = str + "<input type='hidden' name='pd_FrpId' value='" + System.Web.HttpUtility.HtmlAttributeEncode (frpId) + "'>";
 			str = str + "<input type='hidden' name='pe_TargetId' value='" + System.Web.HttpUtility.HtmlAttributeEncode (targetId) + "'>";
-			str = str + "<input type='hidden' name='hmac' value='" + hmacSafe + "'>";
+			str = str + "<input type='hidden' name='hmac' value='" + hmac + "'>";
 			str += "</form>";
 			return str;
 		}

@@ -464,8 +464,7 @@ namespace com.ralvatec
 
 			string htmlStr=httpUtils.SendRequest("https://yws.ralvatec.com/invoke/command.action",param);
 			string returnCode=GetQueryString("r1_Code",htmlStr);
-			string args=param;
-			BuyDiffluenceSvaTransferResult result=new BuyDiffluenceSvaTransferResult(returnCode,args);
+			BuyDiffluenceSvaTransferResult result=new BuyDiffluenceSvaTransferResult(returnCode,param);
 			return result;
 		}
 		
@@ -507,8 +506,7 @@ namespace com.ralvatec
 			string returnCode=GetQueryString("r1_Code",htmlStr);
 			string returnMerid=GetQueryString("r2_MerId",htmlStr);
 			string errormsg=GetQueryString("errorMsg",htmlStr);
-			string args=param;
-			BuyDiffluenceRegistMerchantResult result=new BuyDiffluenceRegistMerchantResult(returnCode,returnMerid,errormsg,args);
+			BuyDiffluenceRegistMerchantResult result=new BuyDiffluenceRegistMerchantResult(returnCode,returnMerid,errormsg,param);
 			return result;
 		}
 		
@@ -554,8 +552,7 @@ namespace com.ralvatec
 			string returnCode=GetQueryString("r1_Code",htmlStr);
 			string returnMerid=GetQueryString("r2_MerId",htmlStr);
 			string errormsg=GetQueryString("errorMsg",htmlStr);
-			string args=param;
-			BuyDiffluenceRegistMerchantResult result=new BuyDiffluenceRegistMerchantResult(returnCode,returnMerid,errormsg,args);
+			BuyDiffluenceRegistMerchantResult result=new BuyDiffluenceRegistMerchantResult(returnCode,returnMerid,errormsg,param);
 			return result;
 		}
 		
@@ -600,8 +597,7 @@ namespace com.ralvatec
 			string returnCode=GetQueryString("r1_Code",htmlStr);
 			string returnMerid=GetQueryString("r2_MerId",htmlStr);
 			string errormsg=GetQueryString("errorMsg",htmlStr);
-			string args=param;
-			BuyDiffluenceRegistMerchantResult result=new BuyDiffluenceRegistMerchantResult(returnCode,returnMerid,errormsg,args);
+			BuyDiffluenceRegistMerchantResult result=new BuyDiffluenceRegistMerchantResult(returnCode,returnMerid,errormsg,param);
 			return result;
 		}
 		
@@ -630,8 +626,7 @@ namespace com.ralvatec
 			string returnCmd=GetQueryString("r0_Cmd",htmlStr);
 			string returnCode=GetQueryString("r1_Code",htmlStr);
 			string errormsg=GetQueryString("errorMsg",htmlStr);
-			string args=param;
-			BuyDiffluenceSetMinAmountResult result=new BuyDiffluenceSetMinAmountResult(returnCmd,returnCode,errormsg,args);
+			BuyDiffluenceSetMinAmountResult result=new BuyDiffluenceSetMinAmountResult(returnCmd,returnCode,errormsg,param);
 			return result;
 		}
 		
@@ -660,8 +655,7 @@ namespace com.ralvatec
 			string returnCode=GetQueryString("r1_Code",htmlStr);
 			string returnBlance=GetQueryString("r2_Blance",htmlStr);
 			string returnFrozen=GetQueryString("r3_Frozen",htmlStr);
-			string args=param;
-			BuyDiffluenceQueryBalanceResult result=new BuyDiffluenceQueryBalanceResult(returnCode,returnBlance,returnFrozen,args);
+			BuyDiffluenceQueryBalanceResult result=new BuyDiffluenceQueryBalanceResult(returnCode,returnBlance,returnFrozen,param);
 			return result;
 		}
 		
@@ -687,8 +681,7 @@ namespace com.ralvatec
 
 			string htmlStr = httpUtils.SendRequest(BuyDiffluence.nodeAuthorizationURL,param);
 			string returnCode=GetQueryString("r1_Code",htmlStr);
-			string args=param;
-			BuyDiffluencePaymentConfirmResult result=new BuyDiffluencePaymentConfirmResult(returnCode,args);
+			BuyDiffluencePaymentConfirmResult result=new BuyDiffluencePaymentConfirmResult(returnCode,param);
 			return result;
 		}
 		
@@ -721,8 +714,7 @@ namespace com.ralvatec
 			string htmlStr = httpUtils.SendRequest(BuyDiffluence.nodeAuthorizationURL,param);
 			string returnCode=GetQueryString("r1_Code",htmlStr);
 			string returnErrorMsg=GetQueryString("errorMsg",htmlStr);
-			string args=param;
-			BuyDiffluenceRefundResult result=new BuyDiffluenceRefundResult(returnCode,returnErrorMsg,args);
+			BuyDiffluenceRefundResult result=new BuyDiffluenceRefundResult(returnCode,returnErrorMsg,param);
 			return result;
 		}
 
@@ -755,8 +747,7 @@ namespace com.ralvatec
 			string htmlStr = httpUtils.SendRequest(BuyDiffluence.nodeAuthorizationURL,param);
 			string returnCode=GetQueryString("r1_Code",htmlStr);
 			string returnErrorMsg=GetQueryString("errorMsg",htmlStr);
-			string args=param;
-			BuyDiffluenceRefundResult result=new BuyDiffluenceRefundResult(returnCode,returnErrorMsg,args);
+			BuyDiffluenceRefundResult result=new BuyDiffluenceRefundResult(returnCode,returnErrorMsg,param);
 			return result;
 		}
 		
@@ -792,7 +783,6 @@ namespace com.ralvatec
 			string returnMP=GetQueryString("r8_MP",htmlStr);
 			string returnRefCount=GetQueryString("r9_refCount",htmlStr);
 			string returnRefAmount=GetQueryString("ra_refAmount",htmlStr);
-			string args=param;
 			BuyDiffluenceQueryOrderResult result=new BuyDiffluenceQueryOrderResult(
 				returnCode,
 				returnTrxId,
@@ -804,7 +794,7 @@ namespace com.ralvatec
 				returnMP,
 				returnRefCount,
 				returnRefAmount,
-				args);
+				param);
 			return result;
 		}
 		

@@ -532,12 +532,11 @@ namespace com.ralvatec
             String r1_Code = FormatQueryString.GetQueryString("r1_Code", res);
             String r2_MerId = FormatQueryString.GetQueryString("r2_MerId", res);
             String errorMsg = FormatQueryString.GetQueryString("errorMsg", res);
-            String requestAllPara = submitStrings;
             
             BuyDiffluenceRegistMerchantResult result = new BuyDiffluenceRegistMerchantResult(r1_Code, 
                             												r2_MerId, 
                             												errorMsg,
-                            												requestAllPara);
+                            												submitStrings);
             return result;
         }
 		
@@ -592,12 +591,11 @@ namespace com.ralvatec
             String r1_Code = FormatQueryString.GetQueryString("r1_Code", res);
             String r2_MerId = FormatQueryString.GetQueryString("r2_MerId", res);
             String errorMsg = FormatQueryString.GetQueryString("errorMsg", res);
-            String requestAllPara = submitStrings;
             
             BuyDiffluenceRegistMerchantResult result = new BuyDiffluenceRegistMerchantResult(r1_Code, 
                             												r2_MerId, 
                             												errorMsg,
-                            												requestAllPara);
+                            												submitStrings);
             return result;
         }
         
@@ -658,12 +656,11 @@ namespace com.ralvatec
             String r1_Code = FormatQueryString.GetQueryString("r1_Code", res);
             String r2_MerId = FormatQueryString.GetQueryString("r2_MerId", res);
             String errorMsg = FormatQueryString.GetQueryString("errorMsg", res);
-            String requestAllPara = submitStrings;
             
             BuyDiffluenceRegistMerchantResult result = new BuyDiffluenceRegistMerchantResult(r1_Code, 
                             												r2_MerId, 
                             												errorMsg,
-                            												requestAllPara);
+                            												submitStrings);
             return result;
         }
         
@@ -697,12 +694,11 @@ namespace com.ralvatec
 			String r0_Cmd = FormatQueryString.GetQueryString("r0_Cmd", res);
 			String r1_Code = FormatQueryString.GetQueryString("r1_Code", res); 
 			String errorMsg = FormatQueryString.GetQueryString("errorMsg", res);
-			String requestAllPara = submitStrings;
 			
 			BuyDiffluenceSetMinAmountResult result = new BuyDiffluenceSetMinAmountResult(r0_Cmd, 
 																							r1_Code, 
 																							errorMsg,
-																							requestAllPara);
+																							submitStrings);
 			return result;
 		}
 
@@ -734,12 +730,11 @@ namespace com.ralvatec
 			String r1_Code = FormatQueryString.GetQueryString("r1_Code", res);
 			String r2_Blance = FormatQueryString.GetQueryString("r2_Blance", res); 
 			String r3_Frozen = FormatQueryString.GetQueryString("r3_Frozen", res); 
-			String requestAllPara = submitStrings;
 			
 			BuyDiffluenceQueryBalanceResult result = new BuyDiffluenceQueryBalanceResult(r1_Code, 
 																							r2_Blance, 
 																							r3_Frozen,
-																							requestAllPara);
+																							submitStrings);
 			return result;
 		}
 
@@ -769,10 +764,9 @@ namespace com.ralvatec
         
 			String res = httpUtils.SendRequest(nodeAuthorizationURL, submitStrings);
 			String r1_Code = FormatQueryString.GetQueryString("r1_Code", res);
-			String requestAllPara = submitStrings;
 			
 			BuyDiffluencePaymentConfirmResult result = new BuyDiffluencePaymentConfirmResult(r1_Code, 
-																							 requestAllPara);
+																							 submitStrings);
 			return result;		
 		}
 
@@ -811,11 +805,10 @@ namespace com.ralvatec
 			String res = httpUtils.SendRequest(nodeAuthorizationURL, submitStrings);
 			String r1_Code = FormatQueryString.GetQueryString("r1_Code", res);
 			String errorMsg = FormatQueryString.GetQueryString("errorMsg", res);
-			String requestAllPara = submitStrings;
 			
 			BuyDiffluenceRefundResult result = new BuyDiffluenceRefundResult(r1_Code, 
 																			   errorMsg,
-																			   requestAllPara);
+																			   submitStrings);
 			return result;		
 		}
 
@@ -854,11 +847,10 @@ namespace com.ralvatec
 			String res = httpUtils.SendRequest(nodeAuthorizationURL, submitStrings);
 			String r1_Code = FormatQueryString.GetQueryString("r1_Code", res);
 			String errorMsg = FormatQueryString.GetQueryString("errorMsg", res);
-			String requestAllPara = submitStrings;
 			
 			BuyDiffluenceRefundResult result = new BuyDiffluenceRefundResult(r1_Code, 
 																			   errorMsg,
-																			   requestAllPara);
+																			   submitStrings);
 			return result;		
 		}
 
@@ -900,7 +892,6 @@ namespace com.ralvatec
 			String r8_MP = FormatQueryString.GetQueryString("r8_MP", res);
 			String r9_refCount = FormatQueryString.GetQueryString("r9_refCount", res);
 			String ra_refAmount = FormatQueryString.GetQueryString("ra_refAmount", res);
-			String requestAllPara = submitStrings;
 
 			BuyDiffluenceQueryOrderResult result = new BuyDiffluenceQueryOrderResult(r1_Code, 
 				r2_TrxId, 
@@ -912,7 +903,7 @@ namespace com.ralvatec
 				r8_MP,
 				r9_refCount,
 				ra_refAmount,
-				requestAllPara);
+				submitStrings);
 			return result;
 		}
 		

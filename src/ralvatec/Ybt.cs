@@ -108,7 +108,6 @@ namespace com.ralvatec
 			String returnBargainNum = System.Web.HttpUtility.UrlDecode(GetQueryString("rb_BargainNum", result), System.Text.Encoding.GetEncoding("gb2312"));
 			String returnBargainNumStatus = GetQueryString("rs_BargainNumStatus", result);
 			String returnReturnMsg = GetQueryString("rq_ReturnMsg", result);
-			String returnAllPara = result;
 
 			YbtBargainStatusResult rs = new YbtBargainStatusResult(returnCode,
 				returnBusNum,
@@ -116,7 +115,7 @@ namespace com.ralvatec
 				returnBargainNum,
 				returnBargainNumStatus,
 				returnReturnMsg,
-				returnAllPara);
+				result);
 			return rs;
 		}
 
@@ -159,7 +158,6 @@ namespace com.ralvatec
 			String returnBargainNum = System.Web.HttpUtility.UrlDecode(GetQueryString("rb_BargainNum", result), System.Text.Encoding.GetEncoding("gb2312"));
 			String returnBargainNumStatus = GetQueryString("rs_BargainNumStatus", result);
 			String returnReturnMsg = GetQueryString("rq_ReturnMsg", result);
-			String returnAllPara = result;
 
 			YbtCancelOperationResult rs = new YbtCancelOperationResult(returnCode,
 				returnBusNum,
@@ -167,7 +165,7 @@ namespace com.ralvatec
 				returnBargainNum,
 				returnBargainNumStatus,
 				returnReturnMsg,
-				returnAllPara);
+				result);
 			return rs;
 		}
 

@@ -114,7 +114,6 @@ namespace com.ralvatec
 			String r6_Order = GetQueryString("r6_Order", result);
 			String rp_PayerMobile = GetQueryString("rp_PayerMobile", result);
 			String rq_ReturnMsg = GetQueryString("rq_ReturnMsg", result);
-			String allPara = result;
 
 			YbtMobileCreateYbtMobileOrderResult rs = new YbtMobileCreateYbtMobileOrderResult(
 				rCode,
@@ -123,7 +122,7 @@ namespace com.ralvatec
 				r6_Order,
 				rp_PayerMobile,
 				rq_ReturnMsg,
-				allPara);
+				result);
 			return rs;
 
 

@@ -23,8 +23,8 @@ namespace com.ralvatec
 			string needRsp="1";
 
 			Digest digestor=new Digest();
-			string fp="";
-			fp=fp+cmd
+			string hmacString="";
+			hmacString=hmacString+cmd
 				+merchantId
 				+orderId
 				+amount
@@ -38,7 +38,7 @@ namespace com.ralvatec
 				+orderType
 				+autoSplit
 				+needRsp;
-			string hmac=digestor.HmacSign(fp,keyValue);
+			string hmac=digestor.HmacSign(hmacString,keyValue);
 
 
 			string formString="";
@@ -75,8 +75,8 @@ namespace com.ralvatec
 			string needRsp="1";
 
 			Digest digestor=new Digest();
-			string fp="";
-			fp=fp+cmd
+			string hmacString="";
+			hmacString=hmacString+cmd
 				+merchantId
 				+orderId
 				+amount
@@ -92,7 +92,7 @@ namespace com.ralvatec
 				+srcFee
 				+tgtFee
 				+needRsp;
-			string hmac=digestor.HmacSign(fp,keyValue);
+			string hmac=digestor.HmacSign(hmacString,keyValue);
 
 
 			string formString="";
@@ -132,8 +132,8 @@ namespace com.ralvatec
 			string needRsp="1";
 
 			Digest digestor=new Digest();
-			string fp="";
-			fp=fp+cmd
+			string hmacString="";
+			hmacString=hmacString+cmd
 				+merchantId
 				+orderId
 				+amount
@@ -147,7 +147,7 @@ namespace com.ralvatec
 				+orderType
 				+autoSplit
 				+needRsp;
-			string hmac=digestor.HmacSign(fp,keyValue);
+			string hmac=digestor.HmacSign(hmacString,keyValue);
 
 			string url = BuyDiffluence.nodeAuthorizationURL;
 			url=url+"?p0_Cmd="+cmd;
@@ -178,8 +178,8 @@ namespace com.ralvatec
 			string needRsp="1";
 
 			Digest digestor=new Digest();
-			string fp="";
-			fp=fp+cmd
+			string hmacString="";
+			hmacString=hmacString+cmd
 				+merchantId
 				+orderId
 				+amount
@@ -195,7 +195,7 @@ namespace com.ralvatec
 				+srcFee
 				+tgtFee
 				+needRsp;
-			string hmac=digestor.HmacSign(fp,keyValue);
+			string hmac=digestor.HmacSign(hmacString,keyValue);
 
 			string url=BuyDiffluence.nodeAuthorizationURL;
 			url=url+"?p0_Cmd="+cmd;
@@ -226,8 +226,8 @@ namespace com.ralvatec
 										string cur,string pId,string orderId,string mp,string bType,string details,string splitStatus,string hmac)
 		{			
 			Digest digestor=new Digest();
-			string fp="";
-			fp=fp+merchantId
+			string hmacString="";
+			hmacString=hmacString+merchantId
 				+cmd
 				+code
 				+trxId
@@ -239,7 +239,7 @@ namespace com.ralvatec
 				+bType
 				+details
 				+splitStatus;
-			string newHmac=digestor.HmacSign(fp,keyValue);
+			string newHmac=digestor.HmacSign(hmacString,keyValue);
 
 			if(hmac==newHmac)
 				return true;
@@ -253,14 +253,14 @@ namespace com.ralvatec
 		{
 			string cmd="IndirectRegister";
 			Digest digestor=new Digest();
-			string fp="";
-			fp=fp+cmd
+			string hmacString="";
+			hmacString=hmacString+cmd
 				+merchantId
 				+remoteLoginName
 				+backUrl
 				+isRegistered
 				+isYBT;
-			string hmac=digestor.HmacSign(fp,keyValue);
+			string hmac=digestor.HmacSign(hmacString,keyValue);
 			
 			string url="https://www.ralvatec.com/selfservice/indirectRegister.action";
 			url=url+"?p0_Cmd="+cmd;
@@ -279,15 +279,15 @@ namespace com.ralvatec
 		{
 			string cmd="IndirectRegister";
 			Digest digestor=new Digest();
-			string fp="";
-			fp=fp+cmd
+			string hmacString="";
+			hmacString=hmacString+cmd
 				+merchantId
 				+remoteLoginName
 				+backUrl
 				+isRegistered
 				+isYBT
 				+minAmount;
-			string hmac=digestor.HmacSign(fp,keyValue);
+			string hmac=digestor.HmacSign(hmacString,keyValue);
 
 			string url="https://www.ralvatec.com/selfservice/indirectRegister.action";
 			url=url+"?p0_Cmd="+cmd;
@@ -307,15 +307,15 @@ namespace com.ralvatec
 		{
 			string cmd="IndirectRegister";
 			Digest digestor=new Digest();
-			string fp="";
-			fp=fp+cmd
+			string hmacString="";
+			hmacString=hmacString+cmd
 				+merchantId
 				+remoteLoginName
 				+backUrl
 				+isRegistered
 				+isYBT;
 			
-			string hmac=digestor.HmacSign(fp,keyValue);
+			string hmac=digestor.HmacSign(hmacString,keyValue);
 
 			string formString="<form name='"+HttpUtility.HtmlAttributeEncode(formName)+"' action='https://www.ralvatec.com/selfservice/indirectRegister.action' method='post'>";			
 			formString=formString+"<input type='hidden' name='p0_Cmd' value='"+cmd+"'>";
@@ -335,8 +335,8 @@ namespace com.ralvatec
 		{
 			string cmd="IndirectRegister";
 			Digest digestor=new Digest();
-			string fp="";
-			fp=fp+cmd
+			string hmacString="";
+			hmacString=hmacString+cmd
 				+merchantId
 				+remoteLoginName
 				+backUrl
@@ -344,7 +344,7 @@ namespace com.ralvatec
 				+isYBT
 				+minAmount;
 			      
-			string hmac=digestor.HmacSign(fp,keyValue);
+			string hmac=digestor.HmacSign(hmacString,keyValue);
 
 			string formString="<form name='"+HttpUtility.HtmlAttributeEncode(formName)+"' action='https://www.ralvatec.com/selfservice/indirectRegister.action' method='post'>";			
 			formString=formString+"<input type='hidden' name='p0_Cmd' value='"+cmd+"'>";
@@ -365,13 +365,13 @@ namespace com.ralvatec
 		public static bool VerifyCallbackIndirectRegister(string merchantId,string keyValue,string cmd,string code,string agentUserName,string agentCustomerNumber,string hmac)
 		{			
 			Digest digestor=new Digest();
-			string fp="";
-			fp=fp+merchantId
+			string hmacString="";
+			hmacString=hmacString+merchantId
 				+cmd
 				+code
 				+agentUserName
 				+agentCustomerNumber;
-			string newHmac=digestor.HmacSign(fp,keyValue);
+			string newHmac=digestor.HmacSign(hmacString,keyValue);
 
 			if(hmac==newHmac)
 				return true;
@@ -385,14 +385,14 @@ namespace com.ralvatec
 		{
 			string cmd="IndirectLoad";
 			Digest digestor=new Digest();
-			string fp="";
-			fp=fp+cmd
+			string hmacString="";
+			hmacString=hmacString+cmd
 				+merchantId
 				+orderId
 				+amount
 				+frpId
 				+targetId;
-			string hmac=digestor.HmacSign(fp,keyValue);
+			string hmac=digestor.HmacSign(hmacString,keyValue);
 			
 			string url="https://www.ralvatec.com/app-merchant-proxy/controller.action";
 			url=url+"?p0_Cmd="+cmd;
@@ -411,14 +411,14 @@ namespace com.ralvatec
 		{
 			string cmd="IndirectLoad";
 			Digest digestor=new Digest();
-			string fp="";
-			fp=fp+cmd
+			string hmacString="";
+			hmacString=hmacString+cmd
 				+merchantId
 				+orderId
 				+amount
 				+frpId
 				+targetId;
-			string hmac=digestor.HmacSign(fp,keyValue);
+			string hmac=digestor.HmacSign(hmacString,keyValue);
 
 			string formString="<form name='"+HttpUtility.HtmlAttributeEncode(formName)+"' action='https://www.ralvatec.com/app-merchant-proxy/controller.action' method='post'>";			
 			formString=formString+"<input type='hidden' name='p0_Cmd' value='"+cmd+"'>";
@@ -439,20 +439,20 @@ namespace com.ralvatec
 		{			
 			string cmd="SvaTransfer";			
 
-			string fp="";
+			string hmacString="";
 			string hmac="";
 			string param="";
 
 			Digest digestor=new Digest();
 			HttpUtils httpUtils=new HttpUtils();
 
-			fp=fp+cmd
+			hmacString=hmacString+cmd
 				+merchantId
 				+orderId
 				+amount
 				+targetName
 				+sourceName;
-			hmac=digestor.HmacSign(fp,keyValue);
+			hmac=digestor.HmacSign(hmacString,keyValue);
 			
 			param="p0_Cmd="+cmd;
 			param=param+"&p1_MerId="+merchantId;
@@ -474,14 +474,14 @@ namespace com.ralvatec
 		{			
 			string cmd="RegistMerchant";
 			
-			string fp="";
+			string hmacString="";
 			string hmac="";
 			string param="";
 
 			Digest digestor=new Digest();
 			HttpUtils httpUtils = new HttpUtils();		
 
-			fp=fp+cmd
+			hmacString=hmacString+cmd
 				+merchantId
 				+loginName
 				+password
@@ -490,7 +490,7 @@ namespace com.ralvatec
 				+email
 				+telphone
 				+mobilePhone;
-			hmac=digestor.HmacSign(fp,keyValue);
+			hmac=digestor.HmacSign(hmacString,keyValue);
 			
 			param="p0_Cmd="+cmd;
 			param=param+"&p1_MerId="+merchantId;
@@ -516,14 +516,14 @@ namespace com.ralvatec
 		{			
 			string cmd="RegistMerchant";
 			
-			string fp="";
+			string hmacString="";
 			string hmac="";
 			string param="";
 
 			Digest digestor=new Digest();
 			HttpUtils httpUtils = new HttpUtils();		
 
-			fp=fp+cmd
+			hmacString=hmacString+cmd
 				+merchantId
 				+loginName
 				+password
@@ -534,7 +534,7 @@ namespace com.ralvatec
 				+mobilePhone
 				+question
 				+answer;
-			hmac=digestor.HmacSign(fp,keyValue);
+			hmac=digestor.HmacSign(hmacString,keyValue);
 			
 			param="p0_Cmd="+cmd;
 			param=param+"&p1_MerId="+merchantId;
@@ -560,12 +560,12 @@ namespace com.ralvatec
 		public static BuyDiffluenceRegistMerchantResult CreateRegistMerchant(string merchantId,string keyValue,string loginName,string password,string realName,string briefName,string email,string telphone,string mobilePhone,string question,string answer,string secret,string minAmount)
 		{			
 			string cmd="RegistMerchant";
-			string fp="";
+			string hmacString="";
 			string hmac="";
 			string param="";
 			Digest digestor=new Digest();
 			HttpUtils httpUtils = new HttpUtils();
-			fp=fp+cmd
+			hmacString=hmacString+cmd
 				+merchantId
 				+loginName
 				+password
@@ -578,7 +578,7 @@ namespace com.ralvatec
 				+answer
 				+secret
 				+minAmount;
-			hmac=digestor.HmacSign(fp,keyValue);
+			hmac=digestor.HmacSign(hmacString,keyValue);
 			param="p0_Cmd="+cmd;
 			param=param+"&p1_MerId="+merchantId;
 			param=param+"&p2_LoginName="+HttpUtility.UrlEncode(loginName,Encoding.GetEncoding("gb2312"));
@@ -606,15 +606,15 @@ namespace com.ralvatec
 		public static BuyDiffluenceSetMinAmountResult SetDeposit(string merchantId,string keyValue,string loginName,string minAmount)
 		{			
 			string cmd="SetMinAmount";
-			string fp="";
+			string hmacString="";
 			string hmac="";
 			string param="";
 
 			Digest digestor=new Digest();
 			HttpUtils httpUtils = new HttpUtils();
 
-			fp=fp+cmd+merchantId+loginName+minAmount;
-			hmac=digestor.HmacSign(fp,keyValue);
+			hmacString=hmacString+cmd+merchantId+loginName+minAmount;
+			hmac=digestor.HmacSign(hmacString,keyValue);
 
 			param="p0_Cmd="+cmd;
 			param=param+"&p1_MerId="+merchantId;
@@ -635,17 +635,17 @@ namespace com.ralvatec
 		public static BuyDiffluenceQueryBalanceResult QueryBalance(string merchantId,string keyValue,string targetId)
 		{			
 			string cmd="QueryBalance";			
-			string fp="";
+			string hmacString="";
 			string hmac="";
 			string param="";
 
 			Digest digestor=new Digest();
 			HttpUtils httpUtils = new HttpUtils();
 
-			fp=fp+cmd
+			hmacString=hmacString+cmd
 				+merchantId
 				+targetId;
-			hmac=digestor.HmacSign(fp,keyValue);
+			hmac=digestor.HmacSign(hmacString,keyValue);
 
 			param="p0_Cmd="+cmd;
 			param=param+"&p1_MerId="+merchantId;
@@ -664,15 +664,15 @@ namespace com.ralvatec
 		public static BuyDiffluencePaymentConfirmResult PaymentConfirm(string merchantId,string keyValue,string trxId)
 		{			
 			string cmd="PaymentConfirm";
-			string fp="";
+			string hmacString="";
 			string hmac="";
 			string param="";
 
 			Digest digestor=new Digest();
 			HttpUtils httpUtils = new HttpUtils();
 
-			fp=fp+cmd+merchantId+trxId;
-			hmac=digestor.HmacSign(fp,keyValue);
+			hmacString=hmacString+cmd+merchantId+trxId;
+			hmac=digestor.HmacSign(hmacString,keyValue);
 
 			param="p0_Cmd="+cmd;
 			param=param+"&p1_MerId="+merchantId;
@@ -690,20 +690,20 @@ namespace com.ralvatec
 		public static BuyDiffluenceRefundResult Refund(string merchantId,string keyValue,string trxId,string desc,string details,string amount)
 		{			
 			string cmd="Refund";			
-			string fp="";
+			string hmacString="";
 			string hmac="";
 			string param="";
 
 			Digest digestor=new Digest();
 			HttpUtils httpUtils = new HttpUtils();
 
-			fp=fp+cmd
+			hmacString=hmacString+cmd
 				+merchantId
 				+trxId
 				+desc
 				+details
 				+amount;
-			hmac=digestor.HmacSign(fp,keyValue);
+			hmac=digestor.HmacSign(hmacString,keyValue);
 			param=param+"p0_Cmd="+cmd;
 			param=param+"&p1_MerId="+merchantId;
 			param=param+"&p2_TrxId="+trxId;
@@ -723,20 +723,20 @@ namespace com.ralvatec
 		public static BuyDiffluenceRefundResult RefundExt(string merchantId,string keyValue,string trxId,string desc,string details,string amount)
 		{			
 			string cmd="RefundExt";			
-			string fp="";
+			string hmacString="";
 			string hmac="";
 			string param="";
 
 			Digest digestor=new Digest();
 			HttpUtils httpUtils = new HttpUtils();
 
-			fp=fp+cmd
+			hmacString=hmacString+cmd
 				+merchantId
 				+trxId
 				+desc
 				+details
 				+amount;
-			hmac=digestor.HmacSign(fp,keyValue);
+			hmac=digestor.HmacSign(hmacString,keyValue);
 			param=param+"p0_Cmd="+cmd;
 			param=param+"&p1_MerId="+merchantId;
 			param=param+"&p2_TrxId="+trxId;
@@ -755,18 +755,18 @@ namespace com.ralvatec
 		public static BuyDiffluenceQueryOrderResult QueryOrder(string merchantId,string keyValue,string orderId,string trxId)
 		{			
 			string cmd="QueryOrder";			
-			string fp="";
+			string hmacString="";
 			string hmac="";
 			string param="";
 
 			Digest digestor=new Digest();
 			HttpUtils httpUtils = new HttpUtils();
 
-			fp=fp+cmd
+			hmacString=hmacString+cmd
 				+merchantId
 				+orderId
 				+trxId;
-			hmac=digestor.HmacSign(fp,keyValue);
+			hmac=digestor.HmacSign(hmacString,keyValue);
 			param=param+"p0_Cmd="+cmd;
 			param=param+"&p1_MerId="+merchantId;
 			param=param+"&p2_Order="+orderId;
